@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Renvetro.UI;
+
+namespace BRADENOR
+{
+    /// <summary>
+    /// Defines the page factory.
+    /// </summary>
+    public interface IPageFactory
+    {
+        /// <summary>Method for creating the bindable content page of the given type.</summary>
+        T CreatePage<T>() where T : ContentPageBase;
+    }
+}

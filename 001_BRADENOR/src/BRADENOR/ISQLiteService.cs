@@ -1,0 +1,12 @@
+using SQLite;
+
+namespace BRADENOR
+{
+    public interface ISQLiteService
+    {
+        /// <summary>
+        /// One async connection per database name, such as ApiConst.ProductFilesDB.
+        /// </summary>
+        SQLiteAsyncConnection GetConnection(string dbName);
+    }
+}
