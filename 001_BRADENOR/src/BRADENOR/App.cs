@@ -28,6 +28,7 @@ namespace BRADENOR
         public App()
         {
             Kernel.Bind<HttpClient>().To<HttpClient>().InSingletonScope();
+            Kernel.Bind<ILocalization>().ToConstant(new LocalizationManagerIoC(new System.Collections.Generic.List<System.Reflection.Assembly> { typeof(App).Assembly }));
 
             // The persisted UserData is passed to the singleton constructor, so the copy
             // constructor restores saved values, or defaults when nothing was saved.
@@ -125,7 +126,7 @@ namespace BRADENOR
 
                         // int.Parse throws on a non-numeric id inside the main-thread callback.
                         if (!string.IsNullOrEmpty(id))
-                            await ViewModelFactory.GetViewModel<ProductTabViewModel>(new Models.ProductItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation());
+                            await ViewModelFactory.GetViewModel<ProductTabViewModel>(new ProductItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation(), false);
                     });
 
                     break;
@@ -134,7 +135,7 @@ namespace BRADENOR
                     {
                         smvm.OpenPage((int)SIDEPAGE_ITEM.FEED);
                         if (!string.IsNullOrEmpty(id))
-                            await ViewModelFactory.GetViewModel<FeedDetailViewModel>(new Models.NewsFeedItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation());
+                            await ViewModelFactory.GetViewModel<FeedDetailViewModel>(new NewsFeedItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation(), false);
                     });
 
                     break;

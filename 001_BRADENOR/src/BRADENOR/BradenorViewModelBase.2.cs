@@ -1,6 +1,5 @@
 using Ninject;
 using Xamarin.Forms;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
 using Xamarin.Forms.Renvetro.ViewModels;
 

@@ -2,11 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Ninject;
 using Xamarin.Forms;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
-using Xamarin.Forms.Renvetro.Storage;
 using Xamarin.Forms.Renvetro.ViewModels;
 
 namespace BRADENOR

@@ -2,12 +2,9 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
-using Xamarin.Forms.Renvetro.Storage;
 using Xamarin.Forms.Renvetro.ViewModels;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

@@ -6,6 +6,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Renvetro;
 using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
+using VisualElement = Xamarin.Forms.VisualElement;
 
 namespace BRADENOR
 {

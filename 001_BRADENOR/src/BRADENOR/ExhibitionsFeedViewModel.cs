@@ -2,11 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
-using Xamarin.Forms.Renvetro.Storage;
 using Xamarin.Forms.Renvetro.ViewModels;
 using Plugin.Permissions;
 using Plugin.Calendars;
@@ -14,6 +10,7 @@ using Plugin.Calendars.Abstractions;
 using Plugin.Permissions.Abstractions;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

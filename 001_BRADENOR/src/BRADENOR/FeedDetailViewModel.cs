@@ -1,12 +1,8 @@
 using System;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
 using Xamarin.Forms.Renvetro.ViewModels;
-using Xamarin.Forms.Renvetro.Storage;
 
 namespace BRADENOR
 {

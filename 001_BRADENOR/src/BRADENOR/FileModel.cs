@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Renvetro;
 using System.Net;
 using SQLite;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {
@@ -336,7 +337,7 @@ namespace BRADENOR
             cancellationTokenSource = new CancellationTokenSource();
             var result = await filesManager.DownloadAndSaveFile(File.Url, progress, tempFileName, Size, cancellationTokenSource.Token);
             DownloadProgress = 0;
-            if (result == DownloadFileResult.Ok)
+            if (result == DownloadFileResult.OK)
             {
                 storage.Rename(tempFileName, fileName);
             }

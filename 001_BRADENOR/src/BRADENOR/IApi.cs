@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms.Renvetro;
 using System;
 using System.Collections.Generic;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

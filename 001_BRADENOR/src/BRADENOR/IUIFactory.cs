@@ -1,6 +1,5 @@
 using System;
 using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 using FFImageLoading.Work;
 using Xamarin.Forms;
 using Xamarin.Forms.Renvetro;

@@ -108,14 +108,13 @@ namespace BRADENOR
             var feedItem = UIFactory.MakeViewTouchableCard(layout,
                 new Binding("OnItemSelected"),
                 false,
-                cardColor: null,
-                onTouchDown: () =>
+                down: () =>
                 {
                     titleLabel.TextColor = Theme.BradenorWhite;
                     perexLabel.TextColor = Theme.BradenorWhite;
                     dateTimeLabel.TextColor = Theme.BradenorWhite;
                 },
-                onTouchUp: () =>
+                up: () =>
                 {
                     titleLabel.TextColor = Theme.TextColor;
                     perexLabel.TextColor = Theme.TextColor;

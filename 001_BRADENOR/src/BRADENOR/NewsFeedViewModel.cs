@@ -1,11 +1,7 @@
 using System;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
-using Xamarin.Forms.Renvetro.Storage;
 using Xamarin.Forms.Renvetro.ViewModels;
 using System.Collections.ObjectModel;
 using System.Linq;

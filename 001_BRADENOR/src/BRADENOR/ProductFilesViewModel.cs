@@ -151,7 +151,7 @@ namespace BRADENOR
                 try
                 {
                     var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
-                    var datas = await conn.QueryAsync<BRADENOR.File>($"SELECT * FROM [{nameof(BRADENOR.File)}]");
+                    var datas = await conn.QueryAsync<Models.File>($"SELECT * FROM [{nameof(Models.File)}]");
                     // An empty string is passed as the last FileModel argument for all stored
                     // files; the delete callback keeps both lists in step.
                     allFileModels = datas.ConvertAll(file => new FileModel(file, FilesManager, Localization, "") {OnSelected = OnItemSelected, OnDeleteFile=OnItemDeleted});
@@ -235,7 +235,7 @@ namespace BRADENOR
                     }
                     IsMenuEnabled = true;
 
-                }, () => this.ObserveProperty<bool, ProductFilesViewModel>((ProductFilesViewModel p) => p.IsMenuEnabled, "MenuCommand"));
+                }, () => this.ObserveProperty<bool, ProductFilesViewModel>(this, (ProductFilesViewModel p) => p.IsMenuEnabled, "MenuCommand"));
 			}
 		}
 
@@ -278,7 +278,7 @@ namespace BRADENOR
                     FileModels = new System.Collections.ObjectModel.ObservableCollection<FileModel>(items);
                     DependencyService.Get<IAnalyticsService>().TrackEvent(AnalyticsConsts.FILTER, AnalyticsConsts.ACTION_CLICK, CurrentFilter);
                     IsMenuEnabled = true;
-                }, () => this.ObserveProperty<bool, ProductFilesViewModel>((ProductFilesViewModel p) => p.IsMenuEnabled, "FilterCommand"));
+                }, () => this.ObserveProperty<bool, ProductFilesViewModel>(this, (ProductFilesViewModel p) => p.IsMenuEnabled, "FilterCommand"));
 			}
 		}
 

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Renvetro.ViewModels;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

@@ -1,6 +1,7 @@
 using System;
 using SQLite;
 using Xamarin.Forms;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Renvetro;
 using Xamarin.Forms.Renvetro.ViewModels;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

@@ -99,10 +99,11 @@ namespace BRADENOR {
             Background.Scale = 3;
             Background.Opacity = 0.25;
 
-            View Icon = this.UIFactory.Icon(Theme.BradenorWhite, imageSource: icon);
+            View Icon = this.UIFactory.Icon(Theme.BradenorWhite, source: icon);
             Icon.Opacity = 0.5;
 
-            View Label = this.UIFactory.CreateLabel(Theme.BradenorWhite, text, fontSize: 18, centered: true);
+            Label Label = this.UIFactory.CreateLabel(Theme.BradenorWhite, text, size: 18);
+            Label.HorizontalTextAlignment = TextAlignment.Center;
             Label.HorizontalOptions = LayoutOptions.Center;
 
             grid.Children.Add(Background, 0, 0);
@@ -117,8 +118,7 @@ namespace BRADENOR {
 
             TouchableCardView card = this.UIFactory.MakeViewTouchableCard(grid, 
                                                  new Binding(command), 
-                                                 hasShadow: true,
-                                                 backgroundColor: null, borderColor: null, cornerRadius: 6
+                                                 cornerRadius: 6
                                             );
             
             ContentView contentView = new ContentView {

@@ -5,6 +5,7 @@ using System;
 using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Renvetro;
+using BRADENOR.Models;
 
 namespace BRADENOR
 {

@@ -70,13 +70,13 @@ namespace BRADENOR {
         /// OnItemSelected.
         /// </summary>
         private View CreateSideMenuCell() {
-            Label name = this.UIFactory.CreateLabel(null, fontSize: 14, centered: false, binding: new Binding("Caption"));
+            Label name = this.UIFactory.CreateLabel(null, size: 14, binding: new Binding("Caption"));
             name.VerticalOptions = LayoutOptions.Center;
             // Text and icon share one selection colour, so both turn red together when the entry
             // is selected.
             name.SetBinding(Label.TextColorProperty, this.GetMenuItemColorBinding());
 
-            TintedImage Image = this.UIFactory.Icon(imageSource: null, new Binding("Icon"), 24);
+            TintedImage Image = this.UIFactory.Icon(source: null, new Binding("Icon"), 24);
             Image.SetBinding(TintedImage.TintColorProperty, this.GetMenuItemColorBinding());
 
             var Stack = new StackLayout() {

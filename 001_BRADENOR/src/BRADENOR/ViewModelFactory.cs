@@ -5,12 +5,7 @@ using System.Reflection;
 using Ninject;
 using Ninject.Parameters;
 using Xamarin.Forms.Renvetro;
-using Xamarin.Forms.Renvetro.Exceptions;
-using Xamarin.Forms.Renvetro.Extensions;
-using Xamarin.Forms.Renvetro.Helpers;
 using Xamarin.Forms.Renvetro.Services;
-using Xamarin.Forms.Renvetro.Services.HttpDataService;
-using Xamarin.Forms.Renvetro.Storage;
 using Xamarin.Forms.Renvetro.ViewModels;
 
 namespace BRADENOR
