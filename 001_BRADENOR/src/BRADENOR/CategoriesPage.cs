@@ -4,6 +4,7 @@ using Grid = Xamarin.Forms.Grid;
 using Label = Xamarin.Forms.Label;
 using ListView = Xamarin.Forms.ListView;
 using FFImageLoading.Forms;
+using Ninject;
 
 namespace BRADENOR
 {
@@ -62,6 +63,15 @@ namespace BRADENOR
                 Orientation = ScrollOrientation.Vertical,
                 Content = GridView
             }, 0, 0);
+
+            // Until closed once, the promo covers the content: an overlay, then the popup, which
+            // ClosePopup removes again together with the hidden navigation bar.
+            if (!Xamarin.Forms.Renvetro.BaseApp.CurrentApp.Kernel.Get<UserData>().PromoShowed)
+            {
+                PageGrid.Children.Add(new BoxView { BackgroundColor = Theme.BradenorBlack, Opacity = Theme.OverlayOpacity }, 0, 0);
+                PageGrid.Children.Add(CreatePopUpAd(), 0, 0);
+                NavigationPage.SetHasNavigationBar(this, false);
+            }
 
             return PageGrid;
         }
