@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Android;
+using BRADENOR;
+using BRADENOR.Droid;
+using Plugin.Calendars;
+using Plugin.Permissions;
+using Stubs.Server;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test gets the content stand-in on a free loopback port and a fresh files folder, and starts
+/// the app as MainActivity does on the Android stand-in; the person's actions go through the screen.
+/// </summary>
+public abstract class AppHarness : IDisposable
+{
+    protected readonly ContentServer Server = ContentServer.Start();
+    protected readonly string FilesDir = Path.Combine(Path.GetTempPath(), "bradenor-test-" + Guid.NewGuid().ToString("N"));
+    protected string Screen;
+
+    protected AppHarness()
+    {
+        Environment.SetEnvironmentVariable("BRADENOR_BASE_URL", Server.BaseUrl);
+        Environment.SetEnvironmentVariable("BRADENOR_FILES_DIR", FilesDir);
+        Environment.SetEnvironmentVariable("BRADENOR_PUSH_TOKEN", null);
+        // A device starts each app process afresh: no root page, permission or event survives.
+        typeof(App).GetProperty(nameof(App.RootPage)).SetValue(null, null);
+        CrossPermissions.Current = new CrossPermissions();
+        CrossCalendars.Current = new CrossCalendars();
+    }
+
+    protected App App => (App)Xamarin.Forms.Application.Current;
+
+    protected string Launch(params string[] args) => Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
+
+    protected string Run(string command) => Screen = AndroidDevice.Run(command);
+
+    /// <summary>
+    /// Taps the numbered element nearest before the text on the first screen line that holds it.
+    /// </summary>
+    protected string Tap(string text)
+    {
+        var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? throw new Xunit.Sdk.XunitException($"'{text}' not on screen:\n{Screen}");
+        var numbers = Regex.Matches(line.Substring(0, line.IndexOf(text)), @"\[(\d+)\]");
+        var number = numbers.Count > 0 ? numbers[numbers.Count - 1] : Regex.Match(line, @"\[(\d+)\]");
+        return Run("tap " + number.Groups[1].Value);
+    }
+
+    /// <summary>
+    /// Answers the open dialog with the choice that reads as the text.
+    /// </summary>
+    protected string Answer(string text)
+    {
+        var match = Regex.Match(Screen, @"answer (\d+): " + Regex.Escape(text) + @"\r?$", RegexOptions.Multiline);
+        Assert.True(match.Success, $"no answer '{text}' on screen:\n{Screen}");
+        return Run("answer " + match.Groups[1].Value);
+    }
+
+    /// <summary>
+    /// Launches past the promo popup onto the categories grid.
+    /// </summary>
+    protected string LaunchToCategories()
+    {
+        Launch();
+        return Tap("img:(embedded)");
+    }
+
+    public void Dispose()
+    {
+        var crashes = AndroidDevice.Crashes.ToList();
+        Server.Stop();
+        try { Directory.Delete(FilesDir, true); } catch (IOException) { }
+        Assert.Empty(crashes);
+    }
+}
