@@ -27,15 +27,21 @@ public abstract class AppHarness : IDisposable
         Environment.SetEnvironmentVariable("BRADENOR_BASE_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("BRADENOR_FILES_DIR", FilesDir);
         Environment.SetEnvironmentVariable("BRADENOR_PUSH_TOKEN", null);
-        // A device starts each app process afresh: no root page, permission or event survives.
-        typeof(App).GetProperty(nameof(App.RootPage)).SetValue(null, null);
+        // A device starts each test's app afresh: no permission or event survives.
         CrossPermissions.Current = new CrossPermissions();
         CrossCalendars.Current = new CrossCalendars();
     }
 
     protected App App => (App)Xamarin.Forms.Application.Current;
 
-    protected string Launch(params string[] args) => Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
+    /// <summary>
+    /// Starts the app as a new process does, so the static root page of an earlier start is gone.
+    /// </summary>
+    protected string Launch(params string[] args)
+    {
+        typeof(App).GetProperty(nameof(App.RootPage)).SetValue(null, null);
+        return Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
+    }
 
     protected string Run(string command) => Screen = AndroidDevice.Run(command);
 

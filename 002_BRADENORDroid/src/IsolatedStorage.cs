@@ -25,19 +25,25 @@ namespace BRADENOR.Droid
             }
         }
 
+        /// <summary>
+        /// As on the device, an open file locks no other open of it (streams the app leaves open
+        /// do not block later reads).
+        /// </summary>
+        const FileShare Shared = FileShare.ReadWrite | FileShare.Delete;
+
         public Stream Create(string file)
         {
-            return File.Create(GetFullPath(file));
+            return new FileStream(GetFullPath(file), FileMode.Create, FileAccess.ReadWrite, Shared);
         }
 
         public Stream OpenWrite(string file)
         {
-            return new FileStream(GetFullPath(file), FileMode.Create, FileAccess.Write);
+            return new FileStream(GetFullPath(file), FileMode.Create, FileAccess.Write, Shared);
         }
 
         public Stream OpenRead(string file)
         {
-            return File.OpenRead(GetFullPath(file));
+            return new FileStream(GetFullPath(file), FileMode.Open, FileAccess.Read, Shared);
         }
 
         public Stream OpenReadFullPath(string path)

@@ -158,11 +158,16 @@ namespace Android
 
         static string Screen()
         {
+            // A page still busy (its data loading off the main thread) is waited for, up to the limit.
             var clock = Stopwatch.StartNew();
-            while (clock.ElapsedMilliseconds < 15000 && !(MainLooper.Instance.IsIdle(250) && HttpWatch.Instance.InFlight == 0))
-                Thread.Sleep(10);
             string screen = null;
-            MainLooper.Instance.Send(_ => screen = Draw(), null);
+            do
+            {
+                while (clock.ElapsedMilliseconds < 15000 && !(MainLooper.Instance.IsIdle(250) && HttpWatch.Instance.InFlight == 0))
+                    Thread.Sleep(10);
+                MainLooper.Instance.Send(_ => screen = Draw(), null);
+            }
+            while (screen.Contains("(busy)") && clock.ElapsedMilliseconds < 5000);
             lock (output)
             {
                 screen = output + screen;
