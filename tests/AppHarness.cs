@@ -46,11 +46,12 @@ public abstract class AppHarness : IDisposable
     protected string Run(string command) => Screen = AndroidDevice.Run(command);
 
     /// <summary>
-    /// Taps the numbered element nearest before the text on the first screen line that holds it.
+    /// Taps the numbered element nearest before the text on the first screen line that holds it
+    /// (and the other text, when given).
     /// </summary>
-    protected string Tap(string text)
+    protected string Tap(string text, string on = null)
     {
-        var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? throw new Xunit.Sdk.XunitException($"'{text}' not on screen:\n{Screen}");
+        var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text) && l.Contains(on ?? text)) ?? throw new Xunit.Sdk.XunitException($"'{text}' not on screen:\n{Screen}");
         var numbers = Regex.Matches(line.Substring(0, line.IndexOf(text)), @"\[(\d+)\]");
         var number = numbers.Count > 0 ? numbers[numbers.Count - 1] : Regex.Match(line, @"\[(\d+)\]");
         return Run("tap " + number.Groups[1].Value);
@@ -72,7 +73,7 @@ public abstract class AppHarness : IDisposable
     protected string LaunchToCategories()
     {
         Launch();
-        return Tap("img:(embedded)");
+        return Screen.Contains("DISCOVER MORE") ? Tap("img:(embedded)") : Screen;
     }
 
     public void Dispose()
