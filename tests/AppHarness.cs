@@ -58,6 +58,16 @@ public abstract class AppHarness : IDisposable
     }
 
     /// <summary>
+    /// Lets the app work on, as a person waits, until the text shows (at most ten seconds).
+    /// </summary>
+    protected string WaitFor(string text)
+    {
+        for (int i = 0; i < 20 && !Screen.Contains(text); i++)
+            Run("wait 500");
+        return Screen;
+    }
+
+    /// <summary>
     /// Answers the open dialog with the choice that reads as the text.
     /// </summary>
     protected string Answer(string text)

@@ -42,7 +42,7 @@ public class NavigationTests : AppHarness
         Assert.Contains("MegaPointe", Screen);
 
         Launch("--type", "news", "--id", "2");
-        Assert.Contains("=== ", Screen);
+        Assert.Contains("=== Training days in spring ===", Screen);
         Assert.True(App.RootPage.SideMenuViewModel.SideMenuItems[1].IsSelected);
 
         Launch("--type", "exhibition", "--id", "1");
