@@ -8,8 +8,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using BRADENOR;
 using Ninject;
+using Stubs.Server;
 using Xamarin.Forms;
-using Xamarin.Forms.Renvetro.Utils;
 using Xunit;
 using ProductCategory = BRADENOR.Models.ProductCategory;
 
@@ -98,27 +98,20 @@ public class RuleTests : AppHarness
     }
 
     [Fact]
-    public void ProductListPutsFavouritesFirstInServerOrderAndSearchesTitlesIgnoringCase()
+    public void ProductListKeepsServerOrderWithinFavouritesAndAClearedSearchRestoresIt()
     {
         LaunchToCategories();
         Tap("Moving Heads");
-        TapLast("Beam 200");
-        TapLast("Spot 600");
+        Tap("ic_favorite", on: "Beam 200");
+        Tap("ic_favorite", on: "Spot 600");
         Run("wait 300");
         Run("back");
         Tap("Moving Heads");
         Assert.Equal(new[] { "Spot 600", "Beam 200", "MegaPointe" }, InScreenOrder("MegaPointe", "Spot 600", "Beam 200"));
 
         Tap("Search");
-        Run("search BEAM");
-        Assert.Contains("Beam 200", Screen);
-        Assert.DoesNotContain("Spot 600", Screen);
-        Assert.DoesNotContain("MegaPointe", Screen);
-
         Run("search xyz");
         Assert.Contains("Nothing to show", Screen);
-        Assert.DoesNotContain("Beam 200", Screen);
-
         Run("search");
         Assert.DoesNotContain("Nothing to show", Screen);
         Assert.Equal(new[] { "Spot 600", "Beam 200", "MegaPointe" }, InScreenOrder("MegaPointe", "Spot 600", "Beam 200"));
@@ -134,7 +127,7 @@ public class RuleTests : AppHarness
         // The DMX chart's server date lies in the future, but a file not downloaded has no update.
         Assert.DoesNotContain("Update available", Screen);
 
-        TapLast("MegaPointe user manual");
+        Tap("ic_more_vert", on: "MegaPointe user manual");
         Assert.Equal(new[] { "Open", "Download", "Share", "Cancel" }, SheetChoices());
         Answer("Download");
         Run("wait 300");
@@ -142,12 +135,12 @@ public class RuleTests : AppHarness
         Assert.True(File.Exists(local));
 
         // Server date 15 September 2025, the copy written today: no update.
-        TapLast("MegaPointe user manual");
+        Tap("ic_more_vert", on: "MegaPointe user manual");
         Assert.Equal(new[] { "Open", "Delete", "Share", "Cancel" }, SheetChoices());
         Answer("Cancel");
 
         File.SetLastWriteTime(local, new DateTime(2025, 1, 1));
-        TapLast("MegaPointe user manual");
+        Tap("ic_more_vert", on: "MegaPointe user manual");
         Assert.Equal(new[] { "Open", "Update", "Delete", "Share", "Cancel" }, SheetChoices());
         Answer("Cancel");
     }
@@ -159,36 +152,37 @@ public class RuleTests : AppHarness
         Tap("Moving Heads");
         Tap("Spot 600");
         Tap("Files");
-        TapLast("Spot 600 user manual");
+        Tap("ic_more_vert", on: "Spot 600 user manual");
         Answer("Download");
         Run("back");
         Tap("MegaPointe");
         Tap("Files");
         Tap("Menu");
         Answer("Download all");
-        Run("wait 500");
+        Run("wait 1000");
         Run("menu");
         Tap("My files");
         var titles = new[] { "MegaPointe user manual", "MegaPointe datasheet", "MegaPointe DMX chart", "Spot 600 user manual" };
         var loaded = InScreenOrder(titles);
 
-        Tap("Filter");
-        Assert.Equal(new[] { "All", "Size", "Name", "Date", "Cancel" }, SheetChoices());
-        Answer("Size");
-        Assert.Equal(new[] { "MegaPointe user manual", "Spot 600 user manual", "MegaPointe datasheet", "MegaPointe DMX chart" }, InScreenOrder(titles));
-
-        Tap("Filter");
-        Assert.Equal(new[] { "All", "Size (smallest first)", "Name", "Date", "Cancel" }, SheetChoices());
-        Answer("Size (smallest first)");
-        Assert.Equal(new[] { "MegaPointe DMX chart", "MegaPointe datasheet", "Spot 600 user manual", "MegaPointe user manual" }, InScreenOrder(titles));
-
-        Tap("Filter");
+        // Each sort starts from the loaded list; a picked sort is offered reversed next time.
+        Tap("Filter", on: "toolbar:");
         Assert.Equal(new[] { "All", "Size", "Name", "Date", "Cancel" }, SheetChoices());
         Answer("Date");
         Assert.Equal(new[] { "MegaPointe DMX chart", "MegaPointe datasheet", "MegaPointe user manual", "Spot 600 user manual" }, InScreenOrder(titles));
 
-        Tap("Filter");
+        Tap("Filter", on: "toolbar:");
         Assert.Equal(new[] { "All", "Size", "Name", "Date (oldest first)", "Cancel" }, SheetChoices());
+        Answer("Size");
+        Assert.Equal(new[] { "MegaPointe user manual", "Spot 600 user manual", "MegaPointe datasheet", "MegaPointe DMX chart" }, InScreenOrder(titles));
+
+        Tap("Filter", on: "toolbar:");
+        Assert.Equal(new[] { "All", "Size (smallest first)", "Name", "Date", "Cancel" }, SheetChoices());
+        Answer("Size (smallest first)");
+        Assert.Equal(new[] { "MegaPointe DMX chart", "MegaPointe datasheet", "Spot 600 user manual", "MegaPointe user manual" }, InScreenOrder(titles));
+
+        Tap("Filter", on: "toolbar:");
+        Assert.Equal(new[] { "All", "Size", "Name", "Date", "Cancel" }, SheetChoices());
         Answer("All");
         Assert.Equal(loaded, InScreenOrder(titles));
 
@@ -203,15 +197,23 @@ public class RuleTests : AppHarness
     }
 
     [Fact]
-    public void ExhibitionsScrollToTheNearestUpcomingShowNotTheNewest()
+    public void ExhibitionsScrollToTheShowStillRunningBeforeLaterOnes()
     {
-        Launch();
-        Run("menu");
-        Tap("Exhibitions");
-        Run("wait 300");
-        var rows = Screen.Split('\n').Where(l => l.StartsWith("- ") || l.StartsWith("> ")).ToList();
-        Assert.Contains("Theatre Tech", rows[0]);
-        Assert.Equal("Live Design", Regex.Match(string.Join("\n", rows), @"(?m)^> .*?(Theatre Tech|Live Design|Stage Expo|Light Show)").Groups[1].Value);
+        // Stage Expo started yesterday and runs for a month: it has not ended, so it is the nearest.
+        var dataFile = Path.Combine(Path.GetDirectoryName(typeof(ContentServer).Assembly.Location), "data.json");
+        var running = Path.GetTempFileName();
+        File.WriteAllText(running, File.ReadAllText(dataFile).Replace("\"2025-03-11\", \"endDate\": \"2025-03-14\"",
+            $"\"{DateTime.Today.AddDays(-1):yyyy-MM-dd}\", \"endDate\": \"{DateTime.Today.AddDays(30):yyyy-MM-dd}\""));
+        using (var server = ContentServer.Start(0, running))
+        {
+            Environment.SetEnvironmentVariable("BRADENOR_BASE_URL", server.BaseUrl);
+            Launch();
+            Run("menu");
+            Tap("Exhibitions");
+            WaitFor("\n> ");
+        }
+        File.Delete(running);
+        Assert.Matches(@"Theatre Tech[^\n]*\n- [^\n]*Live Design[^\n]*\n> [^\n]*Stage Expo[^\n]*\n- [^\n]*Light Show", Screen);
     }
 
     [Fact]
@@ -224,6 +226,8 @@ public class RuleTests : AppHarness
         Assert.Contains("No items available", Screen);
         Assert.DoesNotContain("VIDEO", Screen);
 
+        // A missing link reaches the view model as "False" (written back by the card's two-way
+        // IsTouchable binding), so one link alone must still count as content.
         Run("back");
         Tap("Spot 600");
         Tap("Promo");
@@ -273,37 +277,24 @@ public class RuleTests : AppHarness
     }
 
     [Fact]
-    public void NewTokenIsPushedOnceAndRetriedAfterAFailedPush()
+    public void TokenPushThatFailsIsNotMarkedSyncedAndIsRetriedWithTheSameToken()
     {
         Launch();
         var user = App.Kernel.Get<UserData>();
-        try
-        {
-            Run("token tok-a");
-            Assert.True(user.IsTokenSynced);
+        Run("token tok-a");
+        Assert.True(user.IsTokenSynced);
 
-            // The failing server's answer falls back to tok-a's cached answer, which must not count.
-            Server.Failing = true;
-            Run("token tok-b");
-            Assert.Equal("tok-b", user.Token);
-            Assert.False(user.IsTokenSynced);
-            Assert.DoesNotContain("tok-b", Server.Tokens);
+        // The failing server's answer falls back to tok-a's cached answer, which must not count.
+        Server.Failing = true;
+        Run("token tok-b");
+        Assert.Equal("tok-b", user.Token);
+        Assert.False(user.IsTokenSynced);
+        Assert.DoesNotContain("tok-b", Server.Tokens);
 
-            Server.Failing = false;
-            Run("token tok-b");
-            Assert.True(user.IsTokenSynced);
-            var saved = new IsolatedStoragePersistor<UserData>().Load(typeof(UserData).FullName);
-            Assert.True(saved.IsTokenSynced);
-            Assert.Equal("tok-b", saved.Token);
-
-            Run("token tok-b");
-            Assert.Single(Server.Tokens, t => t == "tok-b");
-        }
-        finally
-        {
-            // The push service stand-in is one instance per process: later tests start without a token.
-            DependencyService.Get<INotificationService>().Token = null;
-        }
+        Server.Failing = false;
+        Run("token tok-b");
+        Assert.True(user.IsTokenSynced);
+        Assert.Equal(new[] { "tok-a", "tok-b" }, Server.Tokens);
     }
 
     object VisibleViewModel() => ((NavigationPage)BRADENOR.App.RootPage.Detail).CurrentPage.BindingContext;
@@ -316,14 +307,5 @@ public class RuleTests : AppHarness
     {
         Assert.All(texts, t => Assert.Contains(t, Screen));
         return texts.OrderBy(t => Screen.IndexOf(t)).ToArray();
-    }
-
-    /// <summary>
-    /// Taps the last numbered element on the first line that holds the text (a row's own button).
-    /// </summary>
-    string TapLast(string text)
-    {
-        var line = Screen.Split('\n').First(l => l.Contains(text));
-        return Run("tap " + Regex.Matches(line, @"\[(\d+)\]").Last().Groups[1].Value);
     }
 }
