@@ -58,12 +58,18 @@ public abstract class AppHarness : IDisposable
     }
 
     /// <summary>
-    /// Lets the app work on, as a person waits, until the text shows (at most ten seconds).
+    /// Lets the app work on, as a person waits, until the text shows.
     /// </summary>
-    protected string WaitFor(string text)
+    protected string WaitFor(string text) => WaitUntil(() => Screen.Contains(text));
+
+    /// <summary>
+    /// Lets the app work on until the condition holds (at most ten seconds), for work the screen
+    /// does not show, such as a download's body or a database write.
+    /// </summary>
+    protected string WaitUntil(Func<bool> condition)
     {
-        for (int i = 0; i < 20 && !Screen.Contains(text); i++)
-            Run("wait 500");
+        for (int i = 0; i < 40 && !condition(); i++)
+            Run("wait 250");
         return Screen;
     }
 

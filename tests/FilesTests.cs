@@ -19,7 +19,7 @@ public class FilesTests : AppHarness
 
         Tap("ic_more_vert", on: "MegaPointe datasheet");
         Answer("Download");
-        Assert.Contains("MegaPointe datasheet", Screen);
+        WaitFor("Downloaded");
         Assert.Matches(@"MegaPointe datasheet[^\n]*Downloaded", Screen);
         Assert.NotNull(FilePath("_MegaPointe datasheet"));
         Assert.Contains("PDF viewer: " + FilePath("_MegaPointe datasheet"), Tap("MegaPointe datasheet"));
@@ -33,6 +33,8 @@ public class FilesTests : AppHarness
 
         Tap("Menu");
         Answer("Download all");
+        WaitUntil(() => Directory.GetFiles(FilesDir, "100*").Length == 3);
+        WaitFor("Update available");
         Assert.Equal(3, Directory.GetFiles(FilesDir, "100*").Length);
         Assert.Matches(@"DMX chart[^\n]*Update available", Screen);
         Tap("Menu");
@@ -59,6 +61,7 @@ public class MyFilesTests : AppHarness
         Tap("Files");
         Tap("ic_more_vert", on: "MegaPointe datasheet");
         Answer("Download");
+        WaitFor("Downloaded");
 
         Launch();
         Run("menu");

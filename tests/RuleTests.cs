@@ -104,7 +104,7 @@ public class RuleTests : AppHarness
         Tap("Moving Heads");
         Tap("ic_favorite", on: "Beam 200");
         Tap("ic_favorite", on: "Spot 600");
-        Run("wait 300");
+        Run("wait 1000");
         Run("back");
         Tap("Moving Heads");
         Assert.Equal(new[] { "Spot 600", "Beam 200", "MegaPointe" }, InScreenOrder("MegaPointe", "Spot 600", "Beam 200"));
@@ -130,8 +130,8 @@ public class RuleTests : AppHarness
         Tap("ic_more_vert", on: "MegaPointe user manual");
         Assert.Equal(new[] { "Open", "Download", "Share", "Cancel" }, SheetChoices());
         Answer("Download");
-        Run("wait 300");
         var local = Path.Combine(FilesDir, "1001_MegaPointe user manual");
+        WaitUntil(() => File.Exists(local));
         Assert.True(File.Exists(local));
 
         // Server date 15 September 2025, the copy written today: no update.
@@ -159,7 +159,7 @@ public class RuleTests : AppHarness
         Tap("Files");
         Tap("Menu");
         Answer("Download all");
-        Run("wait 1000");
+        WaitUntil(() => Directory.GetFiles(FilesDir).Count(f => Regex.IsMatch(Path.GetFileName(f), @"^\d+_")) == 4);
         Run("menu");
         Tap("My files");
         var titles = new[] { "MegaPointe user manual", "MegaPointe datasheet", "MegaPointe DMX chart", "Spot 600 user manual" };
