@@ -40,7 +40,11 @@ public abstract class AppHarness : IDisposable
     protected string Launch(params string[] args)
     {
         typeof(App).GetProperty(nameof(App.RootPage)).SetValue(null, null);
-        return Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
+        Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
+        // App's InitDB runs unawaited and closes the connection that every caller of the database
+        // shares, so the person waits a moment for it before using favourites or files.
+        WaitUntil(() => File.Exists(Path.Combine(FilesDir, ApiConst.ProductFilesDB)));
+        return Run("wait 300");
     }
 
     protected string Run(string command) => Screen = AndroidDevice.Run(command);
