@@ -82,10 +82,15 @@ public abstract class AppHarness : IDisposable
     /// </summary>
     protected string Answer(string text)
     {
-        var match = Regex.Match(Screen, @"answer (\d+): " + Regex.Escape(text) + @"\r?$", RegexOptions.Multiline);
-        Assert.True(match.Success, $"no answer '{text}' on screen:\n{Screen}");
-        return Run("answer " + match.Groups[1].Value);
+        var number = Array.IndexOf(SheetChoices(), text) + 1;
+        Assert.True(number > 0, $"no answer '{text}' on screen:\n{Screen}");
+        return Run("answer " + number);
     }
+
+    /// <summary>
+    /// The choices of the open dialog, in the order the screen numbers them.
+    /// </summary>
+    protected string[] SheetChoices() => Regex.Matches(Screen, @"^answer \d+: (.*?)\r?$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
     /// <summary>
     /// Launches past the promo popup onto the categories grid.

@@ -301,8 +301,6 @@ public class RuleTests : AppHarness
 
     string Toolbar() => Screen.Split('\n').FirstOrDefault(l => l.StartsWith("toolbar:")) ?? "";
 
-    string[] SheetChoices() => Regex.Matches(Screen, @"^answer \d+: (.*?)\r?$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
-
     string[] InScreenOrder(params string[] texts)
     {
         Assert.All(texts, t => Assert.Contains(t, Screen));

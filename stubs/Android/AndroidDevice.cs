@@ -407,7 +407,8 @@ namespace Android
         {
             if (Hidden(element))
                 return;
-            if (!inline && (Tap(element) != null || element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal))
+            var tap = Tap(element);
+            if (!inline && (tap != null || element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal))
             {
                 var parts = new List<string>();
                 Walk(element, parts, true);
@@ -415,7 +416,6 @@ namespace Android
                     sink.Add(string.Join("  ", parts));
                 return;
             }
-            var tap = Tap(element);
             if (tap != null)
                 sink.Add(Number(tap));
             var text = Describe(element);
