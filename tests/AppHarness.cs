@@ -41,8 +41,8 @@ public abstract class AppHarness : IDisposable
     {
         typeof(App).GetProperty(nameof(App.RootPage)).SetValue(null, null);
         Screen = AndroidDevice.Launch(typeof(MainActivity).Assembly, args);
-        // App's InitDB runs unawaited and closes the connection that every caller of the database
-        // shares, so the person waits a moment for it before using favourites or files.
+        // App's InitDB runs unawaited, so the person waits a moment for the tables before using
+        // favourites or files.
         WaitUntil(() => File.Exists(Path.Combine(FilesDir, ApiConst.ProductFilesDB)));
         return Run("wait 300");
     }
@@ -91,6 +91,32 @@ public abstract class AppHarness : IDisposable
     /// The choices of the open dialog, in the order the screen numbers them.
     /// </summary>
     protected string[] SheetChoices() => Regex.Matches(Screen, @"^answer \d+: (.*?)\r?$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+
+    /// <summary>
+    /// Downloads the file from its menu and waits for its record.
+    /// </summary>
+    protected void Download(string title, int records)
+    {
+        Tap("ic_more_vert", on: title);
+        Answer("Download");
+        WaitUntil(() => SavedFileRecords() == records);
+    }
+
+    /// <summary>
+    /// The file records that finished downloads saved, which My files lists.
+    /// </summary>
+    protected int SavedFileRecords()
+    {
+        try
+        {
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(FilesDir, ApiConst.ProductFilesDB)))
+                return db.ExecuteScalar<int>("select count(*) from File");
+        }
+        catch (SQLite.SQLiteException)
+        {
+            return 0;
+        }
+    }
 
     /// <summary>
     /// Launches past the promo popup onto the categories grid.

@@ -59,9 +59,7 @@ public class MyFilesTests : AppHarness
         Tap("Moving Heads");
         Tap("MegaPointe");
         Tap("Files");
-        Tap("ic_more_vert", on: "MegaPointe datasheet");
-        Answer("Download");
-        WaitFor("Downloaded");
+        Download("MegaPointe datasheet", 1);
 
         Launch();
         Run("menu");

@@ -152,14 +152,13 @@ public class RuleTests : AppHarness
         Tap("Moving Heads");
         Tap("Spot 600");
         Tap("Files");
-        Tap("ic_more_vert", on: "Spot 600 user manual");
-        Answer("Download");
+        Download("Spot 600 user manual", 1);
         Run("back");
         Tap("MegaPointe");
         Tap("Files");
         Tap("Menu");
         Answer("Download all");
-        WaitUntil(() => Directory.GetFiles(FilesDir).Count(f => Regex.IsMatch(Path.GetFileName(f), @"^\d+_")) == 4);
+        WaitUntil(() => SavedFileRecords() == 4);
         Run("menu");
         Tap("My files");
         var titles = new[] { "MegaPointe user manual", "MegaPointe datasheet", "MegaPointe DMX chart", "Spot 600 user manual" };
