@@ -99,18 +99,19 @@ public abstract class AppHarness : IDisposable
     {
         Tap("ic_more_vert", on: title);
         Answer("Download");
-        WaitUntil(() => SavedFileRecords() == records);
+        WaitUntil(() => SavedRecords("File") == records);
     }
 
     /// <summary>
-    /// The file records that finished downloads saved, which My files lists.
+    /// The records the app saved in a table of its database: a finished download's file, a
+    /// toggled favourite.
     /// </summary>
-    protected int SavedFileRecords()
+    protected int SavedRecords(string table)
     {
         try
         {
             using (var db = new SQLite.SQLiteConnection(Path.Combine(FilesDir, ApiConst.ProductFilesDB)))
-                return db.ExecuteScalar<int>("select count(*) from File");
+                return db.ExecuteScalar<int>($"select count(*) from [{table}]");
         }
         catch (SQLite.SQLiteException)
         {

@@ -15,7 +15,8 @@ public class FilesTests : AppHarness
         Tap("Files");
         Tap("MegaPointe user manual");
         Assert.Contains("Toast: Opening file...", Screen);
-        Assert.Contains("megapointe-manual.pdf (1572864 bytes)", Screen);
+        // The viewer opens once the body is in, which the screen does not wait for.
+        Assert.Contains("megapointe-manual.pdf (1572864 bytes)", WaitFor("megapointe-manual.pdf"));
 
         Tap("ic_more_vert", on: "MegaPointe datasheet");
         Answer("Download");

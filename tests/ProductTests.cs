@@ -10,7 +10,7 @@ public class ProductTests : AppHarness
         Assert.Matches(@"MegaPointe[^\n]*\n[^\n]*Spot 600[^\n]*\n[^\n]*Beam 200", Screen);
 
         Tap("ic_favorite_border_red", on: "Beam 200");
-        Run("wait 1000");
+        WaitUntil(() => SavedRecords("FavouriteItems") == 1);
         Run("back");
         Tap("Moving Heads");
         Assert.Matches(@"Beam 200[^\n]*ic_favorite_red[^\n]*\n[^\n]*MegaPointe", Screen);
@@ -31,7 +31,7 @@ public class ProductTests : AppHarness
         Tap("Wash Strip 1000");
         Tap("Add to favourites");
         Assert.Contains("Remove from favourites", Screen);
-        Run("wait 1000");
+        WaitUntil(() => SavedRecords("FavouriteItems") == 1);
 
         LaunchToCategories();
         Tap("LED Wash");

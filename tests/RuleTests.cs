@@ -104,7 +104,7 @@ public class RuleTests : AppHarness
         Tap("Moving Heads");
         Tap("ic_favorite", on: "Beam 200");
         Tap("ic_favorite", on: "Spot 600");
-        Run("wait 1000");
+        WaitUntil(() => SavedRecords("FavouriteItems") == 2);
         Run("back");
         Tap("Moving Heads");
         Assert.Equal(new[] { "Spot 600", "Beam 200", "MegaPointe" }, InScreenOrder("MegaPointe", "Spot 600", "Beam 200"));
@@ -158,7 +158,7 @@ public class RuleTests : AppHarness
         Tap("Files");
         Tap("Menu");
         Answer("Download all");
-        WaitUntil(() => SavedFileRecords() == 4);
+        WaitUntil(() => SavedRecords("File") == 4);
         Run("menu");
         Tap("My files");
         var titles = new[] { "MegaPointe user manual", "MegaPointe datasheet", "MegaPointe DMX chart", "Spot 600 user manual" };
