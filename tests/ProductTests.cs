@@ -54,7 +54,8 @@ public class ProductTests : AppHarness
 
         Tap("Promo");
         Assert.Contains("Browser: https://video.example/", Tap("VIDEO"));
-        Assert.Contains("PDF viewer: ", Tap("LEAFLET"));
+        Tap("LEAFLET");
+        Assert.Contains("PDF viewer: ", WaitFor("PDF viewer: "));
 
         Tap("Files");
         Assert.Contains("toolbar: [1] Add to favourites  [2] Menu", Screen);
