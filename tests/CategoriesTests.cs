@@ -60,5 +60,10 @@ public class CategoriesTests : AppHarness
         Assert.DoesNotMatch(@"Info \| .*Promo \| .*Files", Screen);
         Run("rotate");
         Assert.Matches(@"Info \| .*Promo \| .*Files", Screen);
+
+        Tap("Promo");
+        Assert.Matches(@"VIDEO .*LEAFLET", Run("rotate"));
+        Run("rotate");
+        Assert.Matches(@"VIDEO\s*\n.*LEAFLET", Screen);
     }
 }

@@ -40,13 +40,13 @@ namespace BRADENOR {
                 int ViewModelsCount = Pages.Count;
 
                 // When the child count differs from the number of view models, the content area is
-                // reset to just the first page's content. Otherwise each page is kept in place and
+                // reset to just the selected page's content. Otherwise each page is kept in place and
                 // unselected pages are shifted one full width to the right. For example, with
                 // width 400 and index 1 selected, pages 0 and 2 get TranslationX 400.
                 if (this.ContentStack.Children.Count != ViewModelsCount) {
                     ContentStack.Children.Clear();
                     if(ViewModelsCount > 0) {
-                        ContentStack.Children.Add((Pages[0].Page as ContentPage).Content);
+                        ContentStack.Children.Add((Pages[TabGrid.SelectedIndex].Page as ContentPage).Content);
                     }
                 } else {
                     for (int i = 0; i < ViewModelsCount; i++) {
