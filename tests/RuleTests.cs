@@ -56,6 +56,7 @@ public class RuleTests : AppHarness
         Assert.Same(category, factory.GetViewModel<ProductListViewModel>(category).Category);
         Assert.Same(category, factory.GetViewModel<ProductListViewModel>("LED Wash", 2, category).Category);
         Assert.Same(featured, factory.GetViewModel<ProductListViewModel>(featured).Category);
+        Assert.Same(category, factory.GetViewModel<ProductListViewModel>(null, category).Category);
 
         var unmatched = factory.GetViewModel<ProductListViewModel>("LED Wash");
         Assert.NotSame(category, unmatched.Category);
@@ -178,7 +179,11 @@ public class RuleTests : AppHarness
         Tap("Filter", on: "toolbar:");
         Assert.Equal(new[] { "All", "Size (smallest first)", "Name", "Date", "Cancel" }, SheetChoices());
         Answer("Size (smallest first)");
-        Assert.Equal(new[] { "MegaPointe DMX chart", "MegaPointe datasheet", "Spot 600 user manual", "MegaPointe user manual" }, InScreenOrder(titles));
+        var smallestFirst = new[] { "MegaPointe DMX chart", "MegaPointe datasheet", "Spot 600 user manual", "MegaPointe user manual" };
+        Assert.Equal(smallestFirst, InScreenOrder(titles));
+        Tap("Filter", on: "toolbar:");
+        Answer("Cancel");
+        Assert.Equal(smallestFirst, InScreenOrder(titles));
 
         Tap("Filter", on: "toolbar:");
         Assert.Equal(new[] { "All", "Size", "Name", "Date", "Cancel" }, SheetChoices());
@@ -196,14 +201,23 @@ public class RuleTests : AppHarness
     }
 
     [Fact]
-    public void ExhibitionsScrollToTheShowStillRunningBeforeLaterOnes()
+    public void ExhibitionsScrollToTheShowStillRunningBeforeLaterOnesAndPastTheEndedFirstOne()
     {
         // Stage Expo started yesterday and runs for a month: it has not ended, so it is the nearest.
+        ShowExhibitions("\"2025-03-11\", \"endDate\": \"2025-03-14\"", $"\"{DateTime.Today.AddDays(-1):yyyy-MM-dd}\", \"endDate\": \"{DateTime.Today.AddDays(30):yyyy-MM-dd}\"");
+        Assert.Matches(@"Theatre Tech[^\n]*\n- [^\n]*Live Design[^\n]*\n> [^\n]*Stage Expo[^\n]*\n- [^\n]*Light Show", Screen);
+
+        // Theatre Tech, listed first, has ended: the next upcoming show is still found.
+        ShowExhibitions("\"2030-05-06\", \"endDate\": \"2030-05-08\"", "\"2020-05-06\", \"endDate\": \"2020-05-08\"");
+        Assert.Matches(@"- [^\n]*Theatre Tech[^\n]*\n> [^\n]*Live Design", Screen);
+    }
+
+    void ShowExhibitions(string dates, string changedDates)
+    {
         var dataFile = Path.Combine(Path.GetDirectoryName(typeof(ContentServer).Assembly.Location), "data.json");
-        var running = Path.GetTempFileName();
-        File.WriteAllText(running, File.ReadAllText(dataFile).Replace("\"2025-03-11\", \"endDate\": \"2025-03-14\"",
-            $"\"{DateTime.Today.AddDays(-1):yyyy-MM-dd}\", \"endDate\": \"{DateTime.Today.AddDays(30):yyyy-MM-dd}\""));
-        using (var server = ContentServer.Start(0, running))
+        var changed = Path.GetTempFileName();
+        File.WriteAllText(changed, File.ReadAllText(dataFile).Replace(dates, changedDates));
+        using (var server = ContentServer.Start(0, changed))
         {
             Environment.SetEnvironmentVariable("BRADENOR_BASE_URL", server.BaseUrl);
             Launch();
@@ -211,8 +225,7 @@ public class RuleTests : AppHarness
             Tap("Exhibitions");
             WaitFor("\n> ");
         }
-        File.Delete(running);
-        Assert.Matches(@"Theatre Tech[^\n]*\n- [^\n]*Live Design[^\n]*\n> [^\n]*Stage Expo[^\n]*\n- [^\n]*Light Show", Screen);
+        File.Delete(changed);
     }
 
     [Fact]
@@ -251,7 +264,7 @@ public class RuleTests : AppHarness
     }
 
     [Fact]
-    public async Task FilesManagerSavesTheFileOrReportsNoConnectionOrCancelled()
+    public async Task FilesManagerSavesTheFileOrReportsAnErrorStatusNoConnectionOrCancelled()
     {
         Launch();
         var files = App.Kernel.Get<FilesManager>();
@@ -259,6 +272,12 @@ public class RuleTests : AppHarness
         var ok = await files.DownloadAndSaveFile(Server.BaseUrl + "files/megapointe-datasheet.pdf", null, "ok", 48213, CancellationToken.None);
         Assert.Equal(DownloadFileResult.OK, ok);
         Assert.Equal(48213, new FileInfo(Path.Combine(FilesDir, "ok")).Length);
+
+        Server.Failing = true;
+        var failed = await files.DownloadAndSaveFile(Server.BaseUrl + "files/megapointe-datasheet.pdf", null, "failed", 48213, CancellationToken.None);
+        Server.Failing = false;
+        Assert.NotEqual(DownloadFileResult.OK, failed);
+        Assert.False(File.Exists(Path.Combine(FilesDir, "failed")));
 
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

@@ -33,8 +33,7 @@ namespace BRADENOR
             if (duration > 0)
             {
                 SemaphoreSlim signal = new SemaphoreSlim(0, 1);
-                // The start color is taken from BackgroundColor, not TintColor.
-                var initialColor = view.BackgroundColor;
+                var initialColor = view.TintColor;
                 view.Animate("tint_color", new Animation(t => view.TintColor = initialColor.InterpolateTo(color, t)), 16, duration, null, (t, v) => signal.Release());
                 await signal.WaitAsync();
             }

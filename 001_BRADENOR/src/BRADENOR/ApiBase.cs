@@ -74,6 +74,11 @@ namespace BRADENOR
                 cachedData = GetDataFromCache(url);
                 response.IsOK = cachedData != null;
             }
+            finally
+            {
+                res?.Dispose();
+                message.Dispose();
+            }
 
             if (response.IsOK) 
             {
@@ -110,9 +115,12 @@ namespace BRADENOR
 
                 // Truncating to the new length keeps a shorter body from leaving old trailing
                 // bytes in an existing file.
-                stream.SetLength(data.Length);
-                stream.Write(data, 0, data.Length);
-                stream.Flush();
+                using (stream)
+                {
+                    stream.SetLength(data.Length);
+                    stream.Write(data, 0, data.Length);
+                    stream.Flush();
+                }
             }
             catch (Exception) { }
         }
@@ -129,12 +137,14 @@ namespace BRADENOR
 
                 if (isolatedStorage.Exists(url))
                 {
-                    var stream = isolatedStorage.OpenRead(url);
-                    stream.Position = 0;
-                    var data = new byte[stream.Length];
-                    stream.Read(data, 0, data.Length);
-                    stream.Flush();
-                    return data;
+                    using (var stream = isolatedStorage.OpenRead(url))
+                    {
+                        stream.Position = 0;
+                        var data = new byte[stream.Length];
+                        stream.Read(data, 0, data.Length);
+                        stream.Flush();
+                        return data;
+                    }
                 }
             }
             catch (Exception) { }

@@ -58,8 +58,8 @@ namespace BRADENOR
         }
 
         /// <summary>
-        /// async void: the constructor does not wait, and any failure is swallowed, so tables may
-        /// not exist yet when first used.
+        /// async void: the constructor does not wait, so tables may not exist yet when first used;
+        /// a failure is logged.
         /// </summary>
         private async void InitDB()
         {
@@ -80,7 +80,10 @@ namespace BRADENOR
 
                 await dbConnection.CloseAsync();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Xamarin.Forms.Renvetro.Log.Console(ex.ToString());
+            }
         }
 
         public override Page GetMainPage()

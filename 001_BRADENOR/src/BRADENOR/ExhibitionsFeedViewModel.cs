@@ -65,11 +65,13 @@ namespace BRADENOR
                 {
 
                     // The list is reversed in place before indexing, so the search for the nearest
-                    // show starts from the new first item.
+                    // show starts from the new first item; one that has ended or has no date seeds
+                    // no date, so any upcoming show wins over it.
                     response.Data.Reverse();
                     ExhibitionItemModel nearestItem = response.Data[0];
                     var nearestDate = new DateTime();
-                    DateTime.TryParse(nearestItem.StartDate, out nearestDate);
+                    if (!IsDateInFuture(nearestItem.EndDate) || !DateTime.TryParse(nearestItem.StartDate, out nearestDate))
+                        nearestDate = DateTime.MaxValue;
                     response.Data.ForEach(i =>
                     {
                         i.OnSelected = OnItemSelected;

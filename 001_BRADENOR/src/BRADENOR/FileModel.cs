@@ -334,9 +334,12 @@ namespace BRADENOR
             });
 
             var tempFileName = Guid.NewGuid().ToString();
-            cancellationTokenSource = new CancellationTokenSource();
-            var result = await filesManager.DownloadAndSaveFile(File.Url, progress, tempFileName, Size, cancellationTokenSource.Token);
-            DownloadProgress = 0;
+            var tokenSource = cancellationTokenSource = new CancellationTokenSource();
+            var result = await filesManager.DownloadAndSaveFile(File.Url, progress, tempFileName, Size, tokenSource.Token);
+            // A run cancelled and followed by a new one leaves the progress and flag to the new run.
+            var isLatestRun = tokenSource == cancellationTokenSource;
+            if (isLatestRun)
+                DownloadProgress = 0;
             if (result == DownloadFileResult.OK)
             {
                 storage.Rename(tempFileName, fileName);
@@ -350,7 +353,8 @@ namespace BRADENOR
             // by hand after the rename or delete.
             OnPropertyChanged(nameof(IsDownloaded));
             OnPropertyChanged(nameof(HasUpdate));
-            IsDownloading = false;
+            if (isLatestRun)
+                IsDownloading = false;
             // The record is saved whatever the result, including after a failed or cancelled
             // download.
             SaveToInternal();

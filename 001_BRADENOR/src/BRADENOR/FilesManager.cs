@@ -40,6 +40,10 @@ namespace BRADENOR
 
 			try
 			{
+				// An error status saves nothing, so its body never stands in for the file.
+				if (!response.IsSuccessStatusCode)
+					return DownloadFileResult.UnknownError;
+
 				using (var stream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
 				using (var writeStream = Xamarin.Forms.DependencyService.Get<IIsolatedStorage>().OpenWrite(fileName))
 				{
@@ -89,9 +93,6 @@ namespace BRADENOR
 					while (isMoreToRead);
 				}
 
-
-				// A non-success HTTP status is not checked, so its body is saved and reported as
-				// OK.
 				return DownloadFileResult.OK;
 			}
 			catch (WebException)
@@ -105,6 +106,10 @@ namespace BRADENOR
 			catch (Exception e)
 			{
 				return DownloadFileResult.UnknownError;
+			}
+			finally
+			{
+				response.Dispose();
 			}
 		}
 	}

@@ -87,9 +87,9 @@ namespace BRADENOR
             if(!string.IsNullOrWhiteSpace(text) && allItems != null && allItems.Count > 0)
             {
                 text = text.ToLower();
-                // Matches are case-insensitive against the teaser or the title; Teaser and Title
-                // must not be null.
-                Items = new ObservableCollection<NewsFeedItemModel>(allItems.Where(i => i.Teaser.ToLower().Contains(text) || i.Title.ToLower().Contains(text)).ToList());
+                // Matches are case-insensitive against the teaser or the title; a missing one
+                // matches nothing.
+                Items = new ObservableCollection<NewsFeedItemModel>(allItems.Where(i => (i.Teaser ?? "").ToLower().Contains(text) || (i.Title ?? "").ToLower().Contains(text)).ToList());
                 
             }
             else

@@ -247,9 +247,9 @@ namespace BRADENOR
 				{
                     IsMenuEnabled = false;
                     string text = await Acr.UserDialogs.UserDialogs.Instance.ActionSheetAsync(Localization.GetText("FilterTitle"), Localization.GetText("ButtonTextCancel"), null, null, CreateFilterSheetItems());
-                    // Picking the current sort again, or cancelling twice in a row, leaves the
-                    // list as it is.
-                    if (text == CurrentFilter)
+                    // Picking the current sort again, or cancelling or dismissing the sheet, leaves
+                    // the list as it is.
+                    if (text == CurrentFilter || text == null || text == Localization.GetText("ButtonTextCancel"))
                     {
                         IsMenuEnabled = true;
                         return;

@@ -117,10 +117,9 @@ namespace BRADENOR
             {
                 if(Args == null)
                 {
-                    // The card is stored in Args, not only passed, so later taps skip this branch
-                    // and reuse it. Under the two-way default mode, a bound source also receives
-                    // the card.
-                    Args = (object)this;
+                    // The card is passed, not stored in Args, so a bound source keeps its value.
+                    command.Execute(this);
+                    return;
                 }
                 command.Execute(Args);
             }

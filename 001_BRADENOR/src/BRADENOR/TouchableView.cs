@@ -107,10 +107,9 @@ namespace BRADENOR
             {
                 if (Args == null)
                 {
-                    // The view stays in Args after the first tap, so the fallback happens only
-                    // once. Under the two-way default mode, a bound source is overwritten with
-                    // this view.
-                    Args = (object)this;
+                    // The view is passed, not stored in Args, so a bound source keeps its value.
+                    command.Execute(this);
+                    return;
                 }
                 command.Execute(Args);
             }

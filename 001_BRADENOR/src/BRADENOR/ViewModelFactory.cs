@@ -42,9 +42,9 @@ namespace BRADENOR
                         for (int i = 0; i < anArgs.Count; i++)
                         {
                             // The exact runtime type is compared, along with subclasses and
-                            // directly implemented interfaces.
-                            var pType = anArgs[i].GetType();
-                            if (pType == param.ParameterType || IsInterfaceOf(pType, param.ParameterType))
+                            // directly implemented interfaces; a null argument matches nothing.
+                            var pType = anArgs[i]?.GetType();
+                            if (pType != null && (pType == param.ParameterType || IsInterfaceOf(pType, param.ParameterType)))
                             {
                                 arguments.Add(new ConstructorArgument(param.Name, anArgs[i]));
                                 anArgs.RemoveAt(i);

@@ -91,11 +91,11 @@ namespace Xamarin.Forms.Renvetro {
                 return action();
             }
             else {
-                // The task completes with the inner Task as its result, so awaiting it resumes
-                // when the action has started, not when it has finished.
+                // The inner Task is unwrapped, so awaiting it resumes when the action has finished
+                // and observes its failure.
                 var tcs = new TaskCompletionSource<Task>();
                 foregroundActions.Add(new PostActionRunnable(tcs, action));
-                return tcs.Task;
+                return tcs.Task.Unwrap();
             }
         }
 
@@ -129,8 +129,7 @@ namespace Xamarin.Forms.Renvetro {
             }
 
             void IPostRunnable.Execute() {
-                // The result is the action's own Task; the caller must await it again to observe
-                // completion or failure.
+                // The result is the action's own Task, which PostForegroundAction unwraps.
                 taskCompletionSource.SetResult(action());
             }
         }
@@ -146,9 +145,14 @@ namespace Xamarin.Forms.Renvetro {
             }
 
             async void IPostRunnable.Execute() {
-                // async void: an exception from the action is not set on the completion source, so
-                // the awaiting caller never completes.
-                taskCompletionSource.SetResult(await action());
+                // async void: an exception from the action is set on the completion source, so the
+                // awaiting caller observes it instead of the main thread.
+                try {
+                    taskCompletionSource.SetResult(await action());
+                }
+                catch (Exception e) {
+                    taskCompletionSource.SetException(e);
+                }
             }
         }
 
