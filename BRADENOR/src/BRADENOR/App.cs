@@ -112,12 +112,12 @@ namespace BRADENOR
                 MainPage = GetMainPage();
             }
 
-            var smvm = RootPage.SideMenuViewModel as SideMenuViewModel;
-			var ViewModelFactory = Kernel.Get<IViewModelFactory>();
+            var sideMenuVM = RootPage.SideMenuViewModel as SideMenuViewModel;
+			var viewModelFactory = Kernel.Get<IViewModelFactory>();
 
             // Polls until the side menu has a current page, so navigation is not pushed onto an
             // unready root.
-            while( smvm.CurrentViewModel == null )
+            while( sideMenuVM.CurrentViewModel == null )
                 await System.Threading.Tasks.Task.Delay( 1 );
 
             switch (type)
@@ -125,27 +125,27 @@ namespace BRADENOR
                 case "product":
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        smvm.OpenPage((int)SIDEPAGE_ITEM.PRODUCTS);
+                        sideMenuVM.OpenPage((int)SIDEPAGE_ITEM.PRODUCTS);
 
                         // int.Parse throws on a non-numeric id inside the main-thread callback.
                         if (!string.IsNullOrEmpty(id))
-                            await ViewModelFactory.GetViewModel<ProductTabViewModel>(new ProductItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation(), false);
+                            await viewModelFactory.GetViewModel<ProductTabViewModel>(new ProductItemModel() { Id = int.Parse(id) }).Show(sideMenuVM.GetCurrentNavigation(), false);
                     });
 
                     break;
                 case "news":
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        smvm.OpenPage((int)SIDEPAGE_ITEM.FEED);
+                        sideMenuVM.OpenPage((int)SIDEPAGE_ITEM.FEED);
                         if (!string.IsNullOrEmpty(id))
-                            await ViewModelFactory.GetViewModel<FeedDetailViewModel>(new NewsFeedItemModel() { Id = int.Parse(id) }).Show(smvm.GetCurrentNavigation(), false);
+                            await viewModelFactory.GetViewModel<FeedDetailViewModel>(new NewsFeedItemModel() { Id = int.Parse(id) }).Show(sideMenuVM.GetCurrentNavigation(), false);
                     });
 
                     break;
                 case "exhibition":
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        smvm.OpenPage((int)SIDEPAGE_ITEM.EXHIBITIONS);
+                        sideMenuVM.OpenPage((int)SIDEPAGE_ITEM.EXHIBITIONS);
                     });
 
                     break;

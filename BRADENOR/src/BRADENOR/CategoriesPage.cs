@@ -195,7 +195,7 @@ namespace BRADENOR
         {
             // Half of the 40 height set by the caller, which gives a pill shape, for example 40 ×
             // 0.5 = 20.
-            float cornerRaidus = 40 * 0.5f;
+            float cornerRadius = 40 * 0.5f;
             Label label = UIFactory.CreateLabel(Color.White, title, 13, true, LineBreakMode.WordWrap);
             label.VerticalOptions = LayoutOptions.Center;
             label.HorizontalOptions = LayoutOptions.Center;
@@ -219,7 +219,7 @@ namespace BRADENOR
             }, () => 
             {
                 content.Opacity = 1;
-            }, cornerRaidus);
+            }, cornerRadius);
 
           
         }

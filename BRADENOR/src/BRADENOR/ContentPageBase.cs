@@ -301,16 +301,16 @@ namespace BRADENOR
         protected View CreateEmptyView()
         {
             // Text starts as null; ShowEmptyPage fills it in.
-            Label errorLabel = UIFactory.CreateLabel(Theme.BradenorLightGrey, null , 14, true, LineBreakMode.WordWrap);
-            errorLabel.HorizontalTextAlignment = TextAlignment.Center;
-            errorLabel.HorizontalOptions = LayoutOptions.Center;
-            errorLabel.VerticalOptions = LayoutOptions.Center;
+            Label emptyLabel = UIFactory.CreateLabel(Theme.BradenorLightGrey, null , 14, true, LineBreakMode.WordWrap);
+            emptyLabel.HorizontalTextAlignment = TextAlignment.Center;
+            emptyLabel.HorizontalOptions = LayoutOptions.Center;
+            emptyLabel.VerticalOptions = LayoutOptions.Center;
 
             ContentView content = new ContentView
             {
                 InputTransparent = true,
                 Padding = Theme.BaseLayoutPadding,
-                Content = errorLabel
+                Content = emptyLabel
             };
            
             return content;

@@ -28,7 +28,7 @@ namespace BRADENOR
             var titleLabel = UIFactory.CreateLabel(null, 18, true, LineBreakMode.TailTruncation,
                 new Binding("Title"));
 
-            var headerLabel = UIFactory.CreateLabel(null, 14, false, LineBreakMode.WordWrap,
+            var placeLabel = UIFactory.CreateLabel(null, 14, false, LineBreakMode.WordWrap,
                 new Binding("Place"));
 
             var datesLabel = UIFactory.CreateLabel(null, 14, false, LineBreakMode.WordWrap,
@@ -37,7 +37,7 @@ namespace BRADENOR
             // Centred text keeps the three lines balanced between the two icon buttons on either
             // side.
             titleLabel.HorizontalTextAlignment = TextAlignment.Center;
-            headerLabel.HorizontalTextAlignment = TextAlignment.Center;
+            placeLabel.HorizontalTextAlignment = TextAlignment.Center;
             datesLabel.HorizontalTextAlignment = TextAlignment.Center;
 
             var textLayout = new StackLayout
@@ -49,7 +49,7 @@ namespace BRADENOR
                 Children =
                 {
                     titleLabel,
-                    headerLabel,
+                    placeLabel,
                     datesLabel
                 }
             };

@@ -125,10 +125,10 @@ namespace BRADENOR
         /// </summary>
         private bool IsDateNearer(string dateX, DateTime dateY, out DateTime nearestDate)
         {
-            DateTime datex;
-            if (DateTime.TryParse(dateX, out datex) && datex < dateY)
+            DateTime parsedDate;
+            if (DateTime.TryParse(dateX, out parsedDate) && parsedDate < dateY)
             {
-                nearestDate = datex;
+                nearestDate = parsedDate;
                 return true;
             }
             nearestDate = dateY;

@@ -13,7 +13,7 @@ namespace BRADENOR
 	{
 		readonly HttpClient httpClient;
 
-		const double reportTreshold = 0.01;
+		const double reportThreshold = 0.01;
 
 		public FilesManager()
 		{
@@ -81,7 +81,7 @@ namespace BRADENOR
 								// reports values above 1.
 								var current = (double)totalRead / (double)fileSize;
 
-								if (current - lastProgress > reportTreshold)
+								if (current - lastProgress > reportThreshold)
 								{
 									lastProgress = current;
 

@@ -205,8 +205,8 @@ namespace BRADENOR
                     IsMenuEnabled = false;
                     // A cancelled sheet returns the cancel caption, which matches no branch, so
                     // nothing runs and the menu is re-enabled.
-                    string a = await Acr.UserDialogs.UserDialogs.Instance.ActionSheetAsync(Localization.GetText("ActionSheetTitleActions"), Localization.GetText("ButtonTextCancel"), null, null, CreateActionSheetItems());
-                    if (a == Localization.GetText("CaptionDownloadAll"))
+                    string action = await Acr.UserDialogs.UserDialogs.Instance.ActionSheetAsync(Localization.GetText("ActionSheetTitleActions"), Localization.GetText("ButtonTextCancel"), null, null, CreateActionSheetItems());
+                    if (action == Localization.GetText("CaptionDownloadAll"))
                     {
                         DependencyService.Get<IAnalyticsService>().TrackEvent(AnalyticsConsts.DOWNLOAD, AnalyticsConsts.ACTION_CLICK, "All");
                         // Files already downloading are skipped so a file is not fetched twice;
@@ -214,12 +214,12 @@ namespace BRADENOR
                         // one finishes.
                         await Task.WhenAll(allFileModels.FindAll((FileModel fm) => !fm.IsDownloaded && !fm.IsDownloading).ConvertAll((FileModel i) => i.DownloadFile()));
                     }
-                    else if (a == Localization.GetText("CaptionUpdateAll"))
+                    else if (action == Localization.GetText("CaptionUpdateAll"))
                     {
                         DependencyService.Get<IAnalyticsService>().TrackEvent(AnalyticsConsts.DOWNLOAD, AnalyticsConsts.ACTION_CLICK, "UpdateAll");
                         await Task.WhenAll(allFileModels.FindAll((FileModel fm) => fm.IsDownloaded && !fm.IsDownloading && fm.HasUpdate).ConvertAll((FileModel i) => i.DownloadFile()));
                     }
-                    else if (a == Localization.GetText("CaptionDeleteAll"))
+                    else if (action == Localization.GetText("CaptionDeleteAll"))
                     {
                         bool flag = await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(Localization.GetText("MessageConfirmDeleteAll"), Localization.GetText("CaptionConfirm"), Localization.GetText("ButtonTextYes"), Localization.GetText("ButtonTextNo"), null);
                         if (flag)
@@ -246,31 +246,31 @@ namespace BRADENOR
 				return new Command(async () =>
 				{
                     IsMenuEnabled = false;
-                    string text = await Acr.UserDialogs.UserDialogs.Instance.ActionSheetAsync(Localization.GetText("FilterTitle"), Localization.GetText("ButtonTextCancel"), null, null, CreateFilterSheetItems());
+                    string selectedFilter = await Acr.UserDialogs.UserDialogs.Instance.ActionSheetAsync(Localization.GetText("FilterTitle"), Localization.GetText("ButtonTextCancel"), null, null, CreateFilterSheetItems());
                     // Picking the current sort again, or cancelling or dismissing the sheet, leaves
                     // the list as it is.
-                    if (text == CurrentFilter || text == null || text == Localization.GetText("ButtonTextCancel"))
+                    if (selectedFilter == CurrentFilter || selectedFilter == null || selectedFilter == Localization.GetText("ButtonTextCancel"))
                     {
                         IsMenuEnabled = true;
                         return;
                     }
-                    CurrentFilter = text;
+                    CurrentFilter = selectedFilter;
                     IEnumerable<FileModel> items;
                     // Every sort builds a new list from the master list, so sorts never stack;
                     // "All" restores load order.
-                    if (text == Localization.GetText("FilterAll"))
+                    if (selectedFilter == Localization.GetText("FilterAll"))
                         items = allFileModels;
-                    else if (text == Localization.GetText("FilterSize"))
+                    else if (selectedFilter == Localization.GetText("FilterSize"))
                         items = allFileModels.OrderByDescending(i => i.Size).ToList();
-                    else if (text == Localization.GetText("FilterSizeZA"))
+                    else if (selectedFilter == Localization.GetText("FilterSizeZA"))
                         items = allFileModels.OrderBy(i => i.Size).ToList();
-                    else if (text == Localization.GetText("FilterName"))
+                    else if (selectedFilter == Localization.GetText("FilterName"))
                         items = allFileModels.OrderBy(i => i.File.Title).ToList();
-                    else if (text == Localization.GetText("FilterNameZA"))
+                    else if (selectedFilter == Localization.GetText("FilterNameZA"))
                         items = allFileModels.OrderByDescending(i => i.File.Title).ToList();
-                    else if (text == Localization.GetText("FilterDate"))
+                    else if (selectedFilter == Localization.GetText("FilterDate"))
                         items = allFileModels.OrderByDescending(i => i.FileDateTime).ToList();
-                    else if (text == Localization.GetText("FilterDateZA"))
+                    else if (selectedFilter == Localization.GetText("FilterDateZA"))
                         items = allFileModels.OrderBy(i => i.FileDateTime).ToList();
                     else
                         items = allFileModels;

@@ -78,17 +78,17 @@ namespace BRADENOR
         /// </summary>
         public void OnSelectedImage(object item)
 		{
-			var OnSlectedImage = item as ProductGalleryImageItemModel;
+			var galleryImage = item as ProductGalleryImageItemModel;
 
-            if (OnSlectedImage == null)
+            if (galleryImage == null)
                 return;
 
-            SelectedImage = OnSlectedImage.Url;
+            SelectedImage = galleryImage.Url;
 			foreach(ProductGalleryImageItemModel model in GalleryImages)
 			{
 				model.IsSelected = false;
 			}
-			OnSlectedImage.IsSelected = true;
+			galleryImage.IsSelected = true;
 		}
 	}
 }

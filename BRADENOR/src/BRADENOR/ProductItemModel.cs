@@ -81,9 +81,9 @@ namespace BRADENOR
             this.IsFavourite = !this.IsFavourite;
             this.Favs.IsFavourite = this.IsFavourite;
             var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
-            var curFile = await conn.Table<FavouriteItems>().FirstOrDefaultAsync(x => x.CategoryId == this.Favs.CategoryId && x.Id == this.Id);
+            var storedFavs = await conn.Table<FavouriteItems>().FirstOrDefaultAsync(x => x.CategoryId == this.Favs.CategoryId && x.Id == this.Id);
             // A record with Id 0 is also treated as absent.
-            if (curFile == null || curFile.Id == 0)
+            if (storedFavs == null || storedFavs.Id == 0)
             {
                 await conn.InsertAsync(this.Favs);
             }

@@ -50,7 +50,7 @@ namespace BRADENOR
             var result = await Api.GetProductsForCategory(Category.Id);
             // Favourites are read from the local database even when the request fails, and are
             // matched by product id.
-            var Favs = await LoadFavs();
+            var favs = await LoadFavs();
 
             if (result.IsOK && (result.Data != null))
             {
@@ -62,7 +62,7 @@ namespace BRADENOR
                 {
                     allItems = result.Data;
                     allItems.ForEach(c => {
-                        c.InitFavs(Category.Id, Favs.FirstOrDefault(x=> x.Id == c.Id));
+                        c.InitFavs(Category.Id, favs.FirstOrDefault(x=> x.Id == c.Id));
                         c.OnSelected = OnItemSelected;
                         c.OnFavouriteToggle = OnItemFavouriteToggle;
                     });
@@ -145,12 +145,12 @@ namespace BRADENOR
         {
             var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
 
-            var List = await conn.Table<FavouriteItems>().Where((x) =>
+            var favs = await conn.Table<FavouriteItems>().Where((x) =>
               x.CategoryId == Category.Id).ToListAsync();
 
             await conn.CloseAsync();
             // Guards the caller's FirstOrDefault against a null result.
-            return List ?? new List<FavouriteItems>();
+            return favs ?? new List<FavouriteItems>();
         }
     }
 }

@@ -76,22 +76,22 @@ namespace BRADENOR {
             // is selected.
             name.SetBinding(Label.TextColorProperty, this.GetMenuItemColorBinding());
 
-            TintedImage Image = this.UIFactory.Icon(source: null, new Binding("Icon"), 24);
-            Image.SetBinding(TintedImage.TintColorProperty, this.GetMenuItemColorBinding());
+            TintedImage icon = this.UIFactory.Icon(source: null, new Binding("Icon"), 24);
+            icon.SetBinding(TintedImage.TintColorProperty, this.GetMenuItemColorBinding());
 
-            var Stack = new StackLayout() {
+            var cellStack = new StackLayout() {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 8, Padding = Theme.BaseListItemPadding,
                 Children = {
-                    Image, name
+                    icon, name
                 }
             };
 
-            View TouchableView = this.UIFactory.MakeViewTouchable(Stack, new Binding("OnItemSelected"));
-            TouchableView.HorizontalOptions = LayoutOptions.FillAndExpand;
+            View touchableView = this.UIFactory.MakeViewTouchable(cellStack, new Binding("OnItemSelected"));
+            touchableView.HorizontalOptions = LayoutOptions.FillAndExpand;
 
-            return TouchableView;
+            return touchableView;
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace BRADENOR {
         private Binding GetMenuItemColorBinding() {
             return new Binding("IsSelected",
                            converter: new GenericConverter<bool, Color>(
-                                IsSelected => IsSelected ? Theme.BradenorRed : Theme.BradenorWhite));
+                                isSelected => isSelected ? Theme.BradenorRed : Theme.BradenorWhite));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace BRADENOR
     public class SideMenuViewModel : SideMenuViewModelBase
     {
         readonly IPageFactory pageFactory;
-        readonly IViewModelFactory viewModelfactory;
+        readonly IViewModelFactory viewModelFactory;
 
         /// <summary>
         /// Keeps a reference to currently selected view model from side menu.
@@ -22,11 +22,11 @@ namespace BRADENOR
         /// Creates the instance.
         /// </summary>
         /// <param name="pageFactory">Page factory</param>
-        /// <param name="viewModelfactory">Viewomodel factory</param>
-        public SideMenuViewModel(IPageFactory pageFactory, IViewModelFactory viewModelfactory)
+        /// <param name="viewModelFactory">View model factory</param>
+        public SideMenuViewModel(IPageFactory pageFactory, IViewModelFactory viewModelFactory)
         {
             this.pageFactory = pageFactory;
-            this.viewModelfactory = viewModelfactory;
+            this.viewModelFactory = viewModelFactory;
         }
 
         protected override Page CreatePage()
@@ -41,31 +41,31 @@ namespace BRADENOR
             {
                 Caption = Localization.GetText("MenuItemProducts"),
                 Icon = ImageResource.Get("ic_menu_product.png"),
-                ViewModel = () => CurrentViewModel = viewModelfactory.GetViewModel<CategoriesViewModel>()
+                ViewModel = () => CurrentViewModel = viewModelFactory.GetViewModel<CategoriesViewModel>()
             });
             SideMenuItems.Add(new SideMenuItemModel
             {
                 Caption = Localization.GetText("MenuItemNews"),
                 Icon = ImageResource.Get("ic_menu_news.png"),
-                ViewModel = () => CurrentViewModel = viewModelfactory.GetViewModel<NewsFeedViewModel>()
+                ViewModel = () => CurrentViewModel = viewModelFactory.GetViewModel<NewsFeedViewModel>()
             });
             SideMenuItems.Add(new SideMenuItemModel
             {
                 Caption = Localization.GetText("MenuItemExhibitions"),
                 Icon = ImageResource.Get("ic_menu_exhibitions.png"),
-                ViewModel = () => CurrentViewModel = viewModelfactory.GetViewModel<ExhibitionsFeedViewModel>()
+                ViewModel = () => CurrentViewModel = viewModelFactory.GetViewModel<ExhibitionsFeedViewModel>()
             });
             SideMenuItems.Add(new SideMenuItemModel
             {
                 Caption = Localization.GetText("MenuItemMyFiles"),
                 Icon = ImageResource.Get("ic_menu_about.png"),
-                ViewModel = () => CurrentViewModel = viewModelfactory.GetViewModel<ProductFilesViewModel>()
+                ViewModel = () => CurrentViewModel = viewModelFactory.GetViewModel<ProductFilesViewModel>()
             });
             SideMenuItems.Add(new SideMenuItemModel
             {
                 Caption = Localization.GetText("MenuItemAbout"),
                 Icon = ImageResource.Get("ic_menu_about.png"),
-                ViewModel = () => CurrentViewModel = viewModelfactory.GetViewModel<AboutViewModel>()
+                ViewModel = () => CurrentViewModel = viewModelFactory.GetViewModel<AboutViewModel>()
             });
 
             // Every item routes its selection through SideMenuItemTapped, so all taps share one

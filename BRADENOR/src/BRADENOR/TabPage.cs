@@ -36,21 +36,21 @@ namespace BRADENOR {
             if(this.ContentStack != null && width > 0 && Math.Abs(TabPageWidth - width) > EPSILON) {
                 TabPageWidth = width;
 
-                List<BradenorTabViewModelBase> Pages = TabGrid.Source;
-                int ViewModelsCount = Pages.Count;
+                List<BradenorTabViewModelBase> viewModels = TabGrid.Source;
+                int viewModelCount = viewModels.Count;
 
                 // When the child count differs from the number of view models, the content area is
                 // reset to just the selected page's content. Otherwise each page is kept in place and
                 // unselected pages are shifted one full width to the right. For example, with
                 // width 400 and index 1 selected, pages 0 and 2 get TranslationX 400.
-                if (this.ContentStack.Children.Count != ViewModelsCount) {
+                if (this.ContentStack.Children.Count != viewModelCount) {
                     ContentStack.Children.Clear();
-                    if(ViewModelsCount > 0) {
-                        ContentStack.Children.Add((Pages[TabGrid.SelectedIndex].Page as ContentPage).Content);
+                    if(viewModelCount > 0) {
+                        ContentStack.Children.Add((viewModels[TabGrid.SelectedIndex].Page as ContentPage).Content);
                     }
                 } else {
-                    for (int i = 0; i < ViewModelsCount; i++) {
-                        (Pages[i].Page as ContentPage).Content.TranslationX = TabGrid.SelectedIndex == i ? 0 : width;
+                    for (int i = 0; i < viewModelCount; i++) {
+                        (viewModels[i].Page as ContentPage).Content.TranslationX = TabGrid.SelectedIndex == i ? 0 : width;
                     }
                 }
             }

@@ -223,24 +223,24 @@ namespace BRADENOR
 
             CurrentViewModel = viewModel;
             vmPage.InvokeOnAppearing();
-            var pagContent = vmPage.Content;
-            if (pagContent != null)
+            var pageContent = vmPage.Content;
+            if (pageContent != null)
             {
                 // Reset to invisible and back in place before fading in. This undoes the offset
                 // applied when the content was hidden.
-                pagContent.Opacity = 0;
-                pagContent.TranslationX = 0;
-                CurrentContent = pagContent;
+                pageContent.Opacity = 0;
+                pageContent.TranslationX = 0;
+                CurrentContent = pageContent;
                 CurrentContent.BindingContext = viewModel;
                 var tabPage = Page as TabPage;
                 // Each tab's content is added to the stack only once and reused on later
                 // selections.
-                if (!tabPage.ContentStack.Children.Contains(pagContent))
+                if (!tabPage.ContentStack.Children.Contains(pageContent))
                 {
-                    tabPage.ContentStack.Children.Add(pagContent);
+                    tabPage.ContentStack.Children.Add(pageContent);
                 }
 
-                await pagContent.FadeTo(1, PageFadeDuration);
+                await pageContent.FadeTo(1, PageFadeDuration);
             }
             else
             {

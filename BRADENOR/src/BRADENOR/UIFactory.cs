@@ -70,7 +70,7 @@ namespace BRADENOR
         public TouchableCardView MakeViewTouchableCard(View view, Binding command, bool dark = false, object args = null, Action down = null, Action up = null, float cornerRadius = 6f, float shadowElevation = 1f)
         {
             var touchDownColor = dark ? Theme.BradenorBlack : Theme.BradenorLightGrey;
-            var touchUpcolor = dark ? Theme.BradenorDarkGrey : Theme.BradenorVeryLightGrey;
+            var touchUpColor = dark ? Theme.BradenorDarkGrey : Theme.BradenorVeryLightGrey;
 
             // On Android the content is wrapped in a MaskView with the same corner radius as the
             // card. Other platforms use the view as given.
@@ -79,7 +79,7 @@ namespace BRADENOR
                 Content = Device.OS == TargetPlatform.Android ? new MaskView { CornerRadius = cornerRadius, Content = view } : view,
                 CornerRadius = cornerRadius,
                 ShadowElevation = shadowElevation,
-                BackgroundColor = touchUpcolor
+                BackgroundColor = touchUpColor
             };
 
             container.OnTouchDown = new OnTouchDown((() =>
@@ -91,7 +91,7 @@ namespace BRADENOR
             container.OnTouchUp = new OnTouchUp((() =>
             {
                 up?.Invoke();
-                container.BackgroundColor = touchUpcolor;
+                container.BackgroundColor = touchUpColor;
             }));
 
             if (command != null)

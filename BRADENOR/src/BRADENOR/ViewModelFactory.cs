@@ -35,19 +35,19 @@ namespace BRADENOR
                 if (parms != null && parms.Length > 0)
                 {
                     var arguments = new List<ConstructorArgument>();
-                    var anArgs = new List<object>(args);
+                    var remainingArgs = new List<object>(args);
 
                     foreach (var param in parms)
                     {
-                        for (int i = 0; i < anArgs.Count; i++)
+                        for (int i = 0; i < remainingArgs.Count; i++)
                         {
                             // The exact runtime type is compared, along with subclasses and
                             // directly implemented interfaces; a null argument matches nothing.
-                            var pType = anArgs[i]?.GetType();
-                            if (pType != null && (pType == param.ParameterType || IsInterfaceOf(pType, param.ParameterType)))
+                            var argType = remainingArgs[i]?.GetType();
+                            if (argType != null && (argType == param.ParameterType || IsInterfaceOf(argType, param.ParameterType)))
                             {
-                                arguments.Add(new ConstructorArgument(param.Name, anArgs[i]));
-                                anArgs.RemoveAt(i);
+                                arguments.Add(new ConstructorArgument(param.Name, remainingArgs[i]));
+                                remainingArgs.RemoveAt(i);
                                 break;
                             }
                         }
