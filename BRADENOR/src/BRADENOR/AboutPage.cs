@@ -39,7 +39,7 @@ namespace BRADENOR
 
             var result = new ScrollView();
             var container = new StackLayout { Spacing = 8 };
-            container.Padding = new Thickness(16);
+            container.Padding = Theme.BaseLayoutPadding;
             container.Children.Add(label0);
             container.Children.Add(new ContentView()
             {
@@ -73,7 +73,7 @@ namespace BRADENOR
         /// Wraps a 48-unit icon so a tap runs the command named by the binding path.
         /// </summary>
         private View CreateSocialIcon(string icon, string command){
-            return UIFactory.MakeViewTouchable(UIFactory.Icon(Theme.BradenorBlack, ImageResource.Get(icon), null, 48), new Binding(command));
+            return UIFactory.MakeViewTouchable(UIFactory.Icon(Theme.BradenorBlack, ImageResource.Get(icon), null, Theme.IconSizeMedium), new Binding(command));
         }
     }
 }

@@ -65,7 +65,7 @@ namespace BRADENOR
         {
             try
             {
-                var dbConnection = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+                var dbConnection = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
 
                 var tableFiles = await dbConnection.GetTableInfoAsync("File");
 

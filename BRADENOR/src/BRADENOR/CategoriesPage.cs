@@ -15,7 +15,7 @@ namespace BRADENOR
     public class CategoriesPage : ContentPageBase
     {
         /// <summary>
-        /// These constants match the literal column counts used below.
+        /// Column counts of the categories grid by orientation and idiom.
         /// </summary>
         private const int CCVerticalPhone = 2;
         private const int CCHorizontalPhone = 4;
@@ -37,9 +37,9 @@ namespace BRADENOR
             // Called only after CreatePageContent has created GridView, through InitContent and
             // the size changes that follow.
             if (orientation == StackOrientation.Vertical)
-                GridView.ColumnCount = Device.Idiom == TargetIdiom.Phone ? 2 : 3;
+                GridView.ColumnCount = Device.Idiom == TargetIdiom.Phone ? CCVerticalPhone : CCVerticalTablet;
             else
-                GridView.ColumnCount = Device.Idiom == TargetIdiom.Phone ? 4 : 5;
+                GridView.ColumnCount = Device.Idiom == TargetIdiom.Phone ? CCHorizontalPhone : CCHorizontalTablet;
         }
 
         protected override View CreatePageContent()
@@ -48,7 +48,7 @@ namespace BRADENOR
 
             GridView = new GridView()
             {
-                ColumnCount = Device.Idiom == TargetIdiom.Phone ? 2 : 3,
+                ColumnCount = Device.Idiom == TargetIdiom.Phone ? CCVerticalPhone : CCVerticalTablet,
                 Padding = new Thickness(4),
                 ItemTemplate = () => CategoryItemTemplate()
             };
@@ -131,7 +131,7 @@ namespace BRADENOR
                 heightConstraint: Constraint.RelativeToParent(p => p.Width));
 
             // Bound to OnItemSelected, which the item's binding context must provide.
-            View view = UIFactory.MakeViewTouchableCard(layout,  new Binding("OnItemSelected"), true, null, null, null, 6, 1);
+            View view = UIFactory.MakeViewTouchableCard(layout,  new Binding("OnItemSelected"), true, null, null, null, Theme.CornerRadius, Theme.ShadowElevation);
             ContentView container = new ContentView()
             {
                 VerticalOptions = LayoutOptions.Start,

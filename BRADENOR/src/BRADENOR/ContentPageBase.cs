@@ -285,7 +285,7 @@ namespace BRADENOR
                 Orientation = StackOrientation.Vertical,
                 Children =
                 {
-                    UIFactory.Icon(Theme.BradenorLightGrey, ImageResource.Get("ic_loading_error.png"), null, 96),
+                    UIFactory.Icon(Theme.BradenorLightGrey, ImageResource.Get("ic_loading_error.png"), null, Theme.IconSizeLarge),
                     errorLabel,
                     UIFactory.Button("Reload", new Binding("ReloadPageCommand"), null),
                     UIFactory.VerticalSpace(Theme.GetToolbarHeight(true)),

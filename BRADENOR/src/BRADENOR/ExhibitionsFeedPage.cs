@@ -111,7 +111,7 @@ namespace BRADENOR
                 View = new ContentView
                 {
                     HeightRequest = 96,
-                    Padding = new Thickness(16, 8),
+                    Padding = new Thickness(Theme.BasePadding, Theme.BaseHalfPadding),
                     Content = feedItemCard
                 }
             };

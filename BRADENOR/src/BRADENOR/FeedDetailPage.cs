@@ -14,7 +14,7 @@ namespace BRADENOR
             // Bound through Detail, so the binding context must expose a Detail object with
             // Image.Url, Title, Teaser and Text.
             var image = UIFactory.Image("Detail.Image.Url",
-                height: 256,
+                height: Theme.DetailImageSize,
                 aspect: Aspect.AspectFill);
 
             image.HorizontalOptions = LayoutOptions.FillAndExpand;

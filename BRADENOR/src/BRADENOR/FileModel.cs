@@ -368,7 +368,7 @@ namespace BRADENOR
         {
             try
             {
-                var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+                var conn = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
                 var curFile = await conn.Table<File>().FirstOrDefaultAsync(x => x.Id == this.File.Id);
                 if (curFile == null)
                 {
@@ -396,7 +396,7 @@ namespace BRADENOR
             }
             try
             {
-                var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+                var conn = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
                 await conn.DeleteAsync(this.File);
                 await conn.CloseAsync();
 

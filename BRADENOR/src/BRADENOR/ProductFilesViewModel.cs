@@ -150,7 +150,7 @@ namespace BRADENOR
             { 
                 try
                 {
-                    var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+                    var conn = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
                     var datas = await conn.QueryAsync<Models.File>($"SELECT * FROM [{nameof(Models.File)}]");
                     // An empty string is passed as the last FileModel argument for all stored
                     // files; the delete callback keeps both lists in step.

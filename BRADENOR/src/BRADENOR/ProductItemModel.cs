@@ -80,7 +80,7 @@ namespace BRADENOR
         public async void ToggleFavs(){
             this.IsFavourite = !this.IsFavourite;
             this.Favs.IsFavourite = this.IsFavourite;
-            var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+            var conn = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
             var storedFavs = await conn.Table<FavouriteItems>().FirstOrDefaultAsync(x => x.CategoryId == this.Favs.CategoryId && x.Id == this.Id);
             // A record with Id 0 is also treated as absent.
             if (storedFavs == null || storedFavs.Id == 0)

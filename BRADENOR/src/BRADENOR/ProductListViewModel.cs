@@ -143,7 +143,7 @@ namespace BRADENOR
 
         private async Task<List<FavouriteItems>> LoadFavs()
         {
-            var conn = DependencyService.Get<ISQLiteService>().GetConnection("productfiles_v2.db");
+            var conn = DependencyService.Get<ISQLiteService>().GetConnection(ApiConst.ProductFilesDB);
 
             var favs = await conn.Table<FavouriteItems>().Where((x) =>
               x.CategoryId == Category.Id).ToListAsync();

@@ -76,7 +76,7 @@ namespace BRADENOR {
             // is selected.
             name.SetBinding(Label.TextColorProperty, this.GetMenuItemColorBinding());
 
-            TintedImage icon = this.UIFactory.Icon(source: null, new Binding("Icon"), 24);
+            TintedImage icon = this.UIFactory.Icon(source: null, new Binding("Icon"), Theme.IconSize);
             icon.SetBinding(TintedImage.TintColorProperty, this.GetMenuItemColorBinding());
 
             var cellStack = new StackLayout() {
