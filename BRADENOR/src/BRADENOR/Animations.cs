@@ -54,7 +54,7 @@ namespace BRADENOR
                 await signal.WaitAsync();
             }
             else
-                ((Label)view).TextColor = color;
+                view.TextColor = color;
         }
     }
 }

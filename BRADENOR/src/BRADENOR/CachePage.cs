@@ -35,7 +35,7 @@ namespace BRADENOR
 
             progressLabel.HorizontalTextAlignment = TextAlignment.Center;
 
-            StackLayout genericLayout = new StackLayout()
+            return new StackLayout()
             {
                 Orientation = StackOrientation.Vertical,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -48,8 +48,6 @@ namespace BRADENOR
                     loadingIndicator,
                 }
             };
-
-            return genericLayout;
         }
 
         public CachePage() : base()

@@ -132,13 +132,12 @@ namespace BRADENOR
 
             // Bound to OnItemSelected, which the item's binding context must provide.
             View view = UIFactory.MakeViewTouchableCard(layout,  new Binding("OnItemSelected"), true, null, null, null, Theme.CornerRadius, Theme.ShadowElevation);
-            ContentView container = new ContentView()
+            return new ContentView()
             {
                 VerticalOptions = LayoutOptions.Start,
                 Content = view,
                 Padding = new Thickness(4),
             };
-            return container;
         }
 
 
@@ -156,7 +155,7 @@ namespace BRADENOR
             }, () =>
             {
                 crossIcon.Opacity = 1;
-            }); ;
+            });
             crossView.HorizontalOptions = LayoutOptions.EndAndExpand;
 
 

@@ -306,14 +306,12 @@ namespace BRADENOR
             emptyLabel.HorizontalOptions = LayoutOptions.Center;
             emptyLabel.VerticalOptions = LayoutOptions.Center;
 
-            ContentView content = new ContentView
+            return new ContentView
             {
                 InputTransparent = true,
                 Padding = Theme.BaseLayoutPadding,
                 Content = emptyLabel
             };
-           
-            return content;
         }
     }
 }

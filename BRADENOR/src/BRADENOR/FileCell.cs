@@ -11,10 +11,10 @@ namespace BRADENOR
     {
         public FileCell(IUIFactory uiFactory)
         {
-            var titleLabel = uiFactory.CreateLabel(Theme.BradenorBlack, null, Theme.FontSize, true, LineBreakMode.TailTruncation, new Binding("Title"), 0, 0);
+            var titleLabel = uiFactory.CreateLabel(Theme.BradenorBlack, null, Theme.FontSize, true, LineBreakMode.TailTruncation, new Binding("Title"));
             titleLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
 
-            var subtitleLabel = uiFactory.CreateLabel(Theme.BradenorLightGrey, null, Theme.FontSize, false, LineBreakMode.TailTruncation, new Binding("Subtitle"), 0, 0);
+            var subtitleLabel = uiFactory.CreateLabel(Theme.BradenorLightGrey, null, Theme.FontSize, false, LineBreakMode.TailTruncation, new Binding("Subtitle"));
             // The subtitle is hidden while downloading. The same binding is repeated on infoLayout
             // below.
             subtitleLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDownloading", converter: new BoolInverter()));
@@ -24,7 +24,7 @@ namespace BRADENOR
             {
                 Padding = new Thickness(4, 2),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
-                Content = uiFactory.CreateLabel(Theme.BradenorWhite, null, 8, true, LineBreakMode.TailTruncation, new Binding("StatusText"), 0, 0)
+                Content = uiFactory.CreateLabel(Theme.BradenorWhite, null, 8, true, LineBreakMode.TailTruncation, new Binding("StatusText"))
             };
             statusView.SetBinding(VisualElement.BackgroundColorProperty, new Binding("StatusColor"));
 
@@ -59,7 +59,7 @@ namespace BRADENOR
                 {
                     progressBar,
                     uiFactory.CreateLabel(Theme.BradenorDarkGrey, null, Theme.FontSize, false, LineBreakMode.WordWrap,
-                        new Binding("DownloadProgress", converter: new GenericConverter<double, string>(value => string.Format("{0:F0} %", value * 100), null)), 0, 0)
+                        new Binding("DownloadProgress", converter: new GenericConverter<double, string>(value => string.Format("{0:F0} %", value * 100))))
                 }
             };
             progressLayout.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDownloading"));
@@ -75,7 +75,7 @@ namespace BRADENOR
             textGrid.Children.Add(infoLayout, 0, 1);
             textGrid.Children.Add(progressLayout, 0, 1);
 
-            var moreButton = uiFactory.MakeViewTouchable(uiFactory.Icon(Theme.BradenorBlack, "ic_more_vert.png", null, Theme.IconSize), new Binding("OnItemSheetSelected"), null, null, null);
+            var moreButton = uiFactory.MakeViewTouchable(uiFactory.Icon(Theme.BradenorBlack, "ic_more_vert.png", null, Theme.IconSize), new Binding("OnItemSheetSelected"));
 
             // Column 0 takes the remaining width for the text, and column 1 holds the "more"
             // button.
@@ -98,13 +98,11 @@ namespace BRADENOR
                 },
                 Theme.CornerRadius, Theme.ShadowElevation);
 
-            var layout = new ContentView
+            View = new ContentView
             {
                 Padding = new Thickness(Theme.BasePadding, Theme.BaseHalfPadding),
                 Content = card
             };
-
-            View = layout;
         }
     }
 }

@@ -79,7 +79,7 @@ namespace BRADENOR
 							{
 								// Example: 51200 of 102400 bytes gives 0.5; exceeding fileSize
 								// reports values above 1.
-								var current = (double)totalRead / (double)fileSize;
+								var current = (double)totalRead / fileSize;
 
 								if (current - lastProgress > reportThreshold)
 								{

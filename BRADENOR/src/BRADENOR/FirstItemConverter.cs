@@ -14,11 +14,8 @@ namespace BRADENOR
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is System.Collections.Generic.List<ImageItem>)
-            {
-                if ((value as System.Collections.Generic.List<ImageItem>).Count > 0)
-                    return (value as System.Collections.Generic.List<ImageItem>)[0].Url;
-            }
+            if (value is List<ImageItem> images && images.Count > 0)
+                return images[0].Url;
             return null;
         }
 

@@ -77,7 +77,7 @@ namespace BRADENOR
             if (item == null)
                 return;
             DependencyService.Get<Xamarin.Forms.Renvetro.IAnalyticsService>().TrackEvent("NewsFeed", AnalyticsConsts.ACTION_CLICK, item.Title);
-            var detailViewModel = ViewModelFactory.GetViewModel<FeedDetailViewModel>(model as NewsFeedItemModel);
+            var detailViewModel = ViewModelFactory.GetViewModel<FeedDetailViewModel>(item);
             await detailViewModel.Show(Page.Navigation, false);
         }
         #endregion

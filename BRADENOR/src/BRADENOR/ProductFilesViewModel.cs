@@ -212,30 +212,26 @@ namespace BRADENOR
                         // Files already downloading are skipped so a file is not fetched twice;
                         // all downloads run in parallel and the menu stays disabled until every
                         // one finishes.
-                        await Task.WhenAll(allFileModels.FindAll((FileModel fm) => !fm.IsDownloaded && !fm.IsDownloading).ConvertAll((FileModel i) => i.DownloadFile()));
+                        await Task.WhenAll(allFileModels.FindAll(fm => !fm.IsDownloaded && !fm.IsDownloading).ConvertAll(i => i.DownloadFile()));
                     }
                     else if (action == Localization.GetText("CaptionUpdateAll"))
                     {
                         DependencyService.Get<IAnalyticsService>().TrackEvent(AnalyticsConsts.DOWNLOAD, AnalyticsConsts.ACTION_CLICK, "UpdateAll");
-                        await Task.WhenAll(allFileModels.FindAll((FileModel fm) => fm.IsDownloaded && !fm.IsDownloading && fm.HasUpdate).ConvertAll((FileModel i) => i.DownloadFile()));
+                        await Task.WhenAll(allFileModels.FindAll(fm => fm.IsDownloaded && !fm.IsDownloading && fm.HasUpdate).ConvertAll(i => i.DownloadFile()));
                     }
                     else if (action == Localization.GetText("CaptionDeleteAll"))
                     {
-                        bool flag = await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(Localization.GetText("MessageConfirmDeleteAll"), Localization.GetText("CaptionConfirm"), Localization.GetText("ButtonTextYes"), Localization.GetText("ButtonTextNo"), null);
-                        if (flag)
+                        if (await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(Localization.GetText("MessageConfirmDeleteAll"), Localization.GetText("CaptionConfirm"), Localization.GetText("ButtonTextYes"), Localization.GetText("ButtonTextNo"), null))
                         {
 
                             // Deletes run one after another and are not awaited; files still
                             // downloading are left alone.
-                            allFileModels.FindAll((FileModel fm) => fm.IsDownloaded && !fm.IsDownloading).ForEach(delegate (FileModel i)
-                            {
-                                i.DeleteFile();
-                            });
+                            allFileModels.FindAll(fm => fm.IsDownloaded && !fm.IsDownloading).ForEach(i => i.DeleteFile());
                         }
                     }
                     IsMenuEnabled = true;
 
-                }, () => this.ObserveProperty<bool, ProductFilesViewModel>(this, (ProductFilesViewModel p) => p.IsMenuEnabled, "MenuCommand"));
+                }, () => this.ObserveProperty(this, p => p.IsMenuEnabled, "MenuCommand"));
 			}
 		}
 
@@ -278,7 +274,7 @@ namespace BRADENOR
                     FileModels = new System.Collections.ObjectModel.ObservableCollection<FileModel>(items);
                     DependencyService.Get<IAnalyticsService>().TrackEvent(AnalyticsConsts.FILTER, AnalyticsConsts.ACTION_CLICK, CurrentFilter);
                     IsMenuEnabled = true;
-                }, () => this.ObserveProperty<bool, ProductFilesViewModel>(this, (ProductFilesViewModel p) => p.IsMenuEnabled, "FilterCommand"));
+                }, () => this.ObserveProperty(this, p => p.IsMenuEnabled, "FilterCommand"));
 			}
 		}
 
@@ -303,11 +299,11 @@ namespace BRADENOR
         {
             List<string> items = new List<string>();
 
-            if (allFileModels.Exists((FileModel fm) => fm.HasUpdate))
+            if (allFileModels.Exists(fm => fm.HasUpdate))
                 items.Add(Localization.GetText("CaptionUpdateAll"));
-            if (allFileModels.Exists((FileModel fm) => !fm.IsDownloaded))
+            if (allFileModels.Exists(fm => !fm.IsDownloaded))
                 items.Add(Localization.GetText("CaptionDownloadAll"));
-            if (allFileModels.Exists((FileModel fm) => fm.IsDownloaded))
+            if (allFileModels.Exists(fm => fm.IsDownloaded))
                 items.Add(Localization.GetText("CaptionDeleteAll"));
             return items.ToArray();
         }
@@ -338,8 +334,8 @@ namespace BRADENOR
             if (totalSpace == 0)
             {
                 this.SpaceProgress = 1;
-                this.TotalSpaceFormatted = $"{"0"} GB";
-                this.FreeSpaceFormatted = $"{"0"} GB";
+                this.TotalSpaceFormatted = "0 GB";
+                this.FreeSpaceFormatted = "0 GB";
                 return;
             }
             else

@@ -93,7 +93,7 @@ namespace BRADENOR {
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
 
-            CachedImage Background = this.UIFactory.Image(image, 0, 0, null, Aspect.AspectFill);
+            CachedImage Background = this.UIFactory.Image(image, aspect: Aspect.AspectFill);
             // The background is enlarged and faded so it reads as texture behind the white icon
             // and text.
             Background.Scale = 3;

@@ -113,9 +113,7 @@ namespace BRADENOR
             }
 
             // Runs after both the success and the error path, so the base load always completes.
-            var result = await base.DoLoadData();
-
-            return result;
+            return await base.DoLoadData();
         }
 
         List<string> CreateSpecificationList(string content)

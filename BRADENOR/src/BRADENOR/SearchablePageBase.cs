@@ -32,14 +32,12 @@ namespace BRADENOR
 
             PageContent = CreateContent();
 
-            StackLayout layout = new StackLayout()
+            return new StackLayout()
             {
                 Orientation = StackOrientation.Vertical,
                 Spacing = 0,
                 Children = { Search, PageContent }
             };
-
-            return layout;
         }
 
         public void ToggleSearchBar(bool isVisible)

@@ -53,7 +53,7 @@ namespace BRADENOR {
                 Content = sideMenuCellList
             }, 0, 0);
 
-            StackLayout Stack = new StackLayout() {
+            return new StackLayout() {
                 Orientation = StackOrientation.Vertical,
                 Spacing = 0,
                 Children = {
@@ -61,8 +61,6 @@ namespace BRADENOR {
                     content
                 }
             };
-
-            return Stack;
         }
 
         /// <summary>

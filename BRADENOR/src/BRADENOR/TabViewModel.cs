@@ -176,8 +176,7 @@ namespace BRADENOR
 
         protected void TabLoadViewModel(int index)
         {
-            var viewModel = ViewModels[index];
-            RequestLoadData(viewModel);
+            RequestLoadData(ViewModels[index]);
         }
 
         void RequestLoadData(BradenorTabViewModelBase viewModel)

@@ -53,8 +53,8 @@ namespace BRADENOR
 
             // A caller's handlers replace the default feedback entirely, so supplying either one
             // drops the 0.25 dimming or the restore to 1.
-            container.OnTouchDown = down ?? new OnTouchDown((() => container.Content.Opacity = 0.25));
-            container.OnTouchUp = up ?? new OnTouchUp((() => container.Content.Opacity = 1));
+            container.OnTouchDown = down ?? new OnTouchDown(() => container.Content.Opacity = 0.25);
+            container.OnTouchUp = up ?? new OnTouchUp(() => container.Content.Opacity = 1);
 
             if (command != null)
             {
@@ -82,17 +82,17 @@ namespace BRADENOR
                 BackgroundColor = touchUpColor
             };
 
-            container.OnTouchDown = new OnTouchDown((() =>
+            container.OnTouchDown = new OnTouchDown(() =>
             {
                 // The caller's action runs before the background changes to the pressed colour.
                 down?.Invoke();
                 container.BackgroundColor = touchDownColor;
-            }));
-            container.OnTouchUp = new OnTouchUp((() =>
+            });
+            container.OnTouchUp = new OnTouchUp(() =>
             {
                 up?.Invoke();
                 container.BackgroundColor = touchUpColor;
-            }));
+            });
 
             if (command != null)
             {

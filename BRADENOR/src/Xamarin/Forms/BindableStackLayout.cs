@@ -9,11 +9,11 @@ namespace Xamarin.Forms {
     /// </summary>
     public class BindableStackLayout : StackLayout {
 
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(BindableStackLayout), null, BindingMode.OneWay, null, null, null, null, null);
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(BindableStackLayout), null, BindingMode.OneWay);
 
-        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create("ItemTemplate", typeof(System.Func<View>), typeof(BindableStackLayout), null, BindingMode.OneWay, null, null, null, null, null);
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create("ItemTemplate", typeof(System.Func<View>), typeof(BindableStackLayout), null, BindingMode.OneWay);
 
-        public static readonly BindableProperty ItemTappedCommandProperty = BindableProperty.Create("ItemTappedCommand", typeof(ICommand), typeof(BindableStackLayout), null, BindingMode.OneWay, null, null, null, null, null);
+        public static readonly BindableProperty ItemTappedCommandProperty = BindableProperty.Create("ItemTappedCommand", typeof(ICommand), typeof(BindableStackLayout), null, BindingMode.OneWay);
 
         public BindableStackLayout() {
         }

@@ -102,12 +102,12 @@ namespace Xamarin.Forms.Renvetro {
         private async Task ExecuteForegroundActions() {
             // The queue is drained on the main thread. Each entry is removed only after Execute
             // returns, so an exception there leaves it at the head of the list.
-            Device.BeginInvokeOnMainThread(new Action(() => {
+            Device.BeginInvokeOnMainThread(() => {
                 while (foregroundActions.Count > 0) {
                     foregroundActions[0].Execute();
                     foregroundActions.RemoveAt(0);
                 }
-            }));
+            });
 
            
         }

@@ -49,7 +49,7 @@ namespace Xamarin.Forms.Renvetro {
 
         public void LoadLocalizations(List<Assembly> assemblies, string language = null) {
             if (language == null)
-                language = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName; ;
+                language = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
 
             // A reload replaces everything, so texts from an earlier language do not survive.
             localization.Clear();
@@ -138,7 +138,7 @@ namespace Xamarin.Forms.Renvetro {
 
         private void LoadLocalizations(List<Assembly> assemblies, string language = null) {
             if (language == null)
-                language = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName; ;
+                language = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
 
             localization.Clear();
             currentLanguage = language;
